@@ -10,6 +10,13 @@ namespace IxlaZa.Wms.Teacher
     /// reconnect.
     /// </summary>
     public delegate void CommandPipeDisconnectedHandler(Object sender, CommandPipeDisconnectedEventArgs e);
+
+    /// <summary>
+    /// Carries no data: the event itself tells that the command pipe was lost.
+    /// </summary>
+    public class CommandPipeDisconnectedEventArgs : EventArgs
+    {
+    }
 }
 
 namespace IxlaZa.Wms.Teacher.CommandBus

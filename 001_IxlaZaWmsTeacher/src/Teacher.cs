@@ -45,8 +45,9 @@ namespace IxlaZa.Wms.Teacher
         Video = 536870912
     }
     /// <summary>
-    /// Holds one mode at a time, not flags: values run in sequence from 0 to 13, so compare with
-    /// ==. Unknown (0) is also what an unset field holds.
+    /// Holds one mode at a time, not flags: values run in sequence from 0 to 20, so compare with
+    /// ==. Main, ViewingStudentScreen and CobrowseMaster are other names of Active, Peeking and
+    /// CoBrowse. Unknown (0) is also what an unset field holds.
     /// </summary>
     [CLSCompliant(false)]
     public enum ConsoleState : UInt32
@@ -65,6 +66,17 @@ namespace IxlaZa.Wms.Teacher
         Polling = 11,
         Testing = 12,
         CoBrowse = 13,
+        IncomingVoice = 14,
+        PreDashboard = 15,
+        CobrowseInitiation = 16,
+        CobrowseClient = 17,
+        WatchSessionView = 18,
+        WatchSessionViewPaused = 19,
+        EnrollmentMessages = 20,
+
+        Main = Active,
+        ViewingStudentScreen = Peeking,
+        CobrowseMaster = CoBrowse,
     }
     /// <summary>
     /// Unknown is 0 so a field that has not been set reads as Unknown and not as either mode.
@@ -238,6 +250,27 @@ namespace IxlaZa.Wms.Teacher
 
         MenuSeperator = 21,
         AboutVersion = 22,
-        Demo = 23
+        Demo = 23,
+        Menu_ClassList = 24,
+
+        /// <summary>
+        /// Other names the classroom tab reads these strings under.
+        /// </summary>
+        Menu_Demonstrate = PopupDemonstrate,
+        Menu_Monitor = PopupMonitor,
+        Menu_Restrict = PopupRestrict,
+        Menu_Administrate = PopupAdminister,
+        Menu_View = PopupView,
+        Menu_Help = PopupHelp,
+        Menu_SwitchView = PopupThumbnails,
+        Menu_GetProductSupport = PopupIxlaZaOnTheWeb,
+        SeparatorMenu = MenuSeperator,
+        TOOLSEP = MenuSeperator,
+        MenuSeparator = MenuSeperator,
+        MainTabControlButtonToolTips = ToolbarButtonStrings,
+        MainTabControlConnectFailure = TextReconnectCommandPipe,
+        Labels_TellAFriend = MenuHelpTellAFriend,
+        StatusViewTitle = Status,
+        EnrollmentViewTitle = EnrollmentStatus,
     }
 }

@@ -100,6 +100,7 @@ namespace IxlaZa.Wms.Teacher.CommandBus
         IdmSelectAll = 32995,
         IdmRefresh = 32996,
         IdmViewScreenFeed = 33126,
+        ViewRemoteDisplayWindow = IdmViewScreenFeed,
         IdmHints = 33031,
         IdmHelpIxlaZaProducts = 32997,
         IdmHelpTutorials = 33091,
@@ -213,5 +214,32 @@ namespace IxlaZa.Wms.Teacher.CommandBus
         UpdateConsoleStatus = 0xae000008,
         AddStatusMessage = 0xae000009,
         SelectStudents = 0xae00000a,
+    }
+
+    /// <summary>
+    /// Bits of a menu item's state as UpdateMenus reports it; they are the Win32 menu state bits
+    /// MF_GRAYED (0x2) and MF_CHECKED (0x8), so a state of 3 reads as disabled.
+    /// </summary>
+    [CLSCompliant(false)]
+    public enum WmsApiMenuItemState : uint
+    {
+        Disabled = 0x2,
+        Checked = 0x8,
+    }
+
+    /// <summary>
+    /// Sizes and event log codes shared by the pipe code.
+    /// </summary>
+    public static class Constants
+    {
+        /// <summary>
+        /// A request header holds three uint32: command, counter and total length.
+        /// </summary>
+        public const int BaseCommandHeaderSize = 3 * sizeof(uint);
+
+        public enum EventLogCodes
+        {
+            LogCodePipeDegraded = 1,
+        }
     }
 }

@@ -9,8 +9,6 @@ using System.Timers;
 
 namespace IxlaZa.Wms.Teacher.CommandBus
 {
-    public delegate void ResponseReceivedEventHandler(object sender, ResponseReceivedEventArgs ea);
-
     /// <summary>
     /// Client end of the per-session command pipe. All writes, and the command counter, go through
     /// PipeLock; the keep-alive timer is paused while a write runs.
@@ -252,7 +250,7 @@ namespace IxlaZa.Wms.Teacher.CommandBus
                 {
                     // Blocks while still holding PipeLock. Monitor is reentrant, so the nested
                     // Write and WriteAsync calls on this thread go through.
-                    OutstandingCommand oc = Write((uint)WmsApiCommandCodes.CmdSynchronize, syncBuff, BitConverter.GetBytes(MagicSynchronizeValue).Length, timeout);
+                    OutstandingCommand oc = Write((uint)CommandBusCommand.Synchronize, syncBuff, BitConverter.GetBytes(MagicSynchronizeValue).Length, timeout);
                     // The server must echo 0xEBEBEBEB; any other value means the two ends disagree
                     // on framing.
                     if ((uint)oc.ReturnValue != MagicSynchronizeValue)
@@ -593,7 +591,7 @@ namespace IxlaZa.Wms.Teacher.CommandBus
             byte[] buffer = new byte[4];
             // Only the low 32 bits of the handle are sent.
             Buffer.BlockCopy(BitConverter.GetBytes((uint)(int)hWnd), 0, buffer, 0, 4);
-            WriteAsync((uint)WmsApiCommandCodes.CmdSetParentWindow, buffer, buffer.Length);
+            WriteAsync((uint)CommandBusCommand.SetParentWindow, buffer, buffer.Length);
         }
 
         /// <summary>
@@ -604,7 +602,7 @@ namespace IxlaZa.Wms.Teacher.CommandBus
         {
             byte[] buffer = new byte[4];
             Buffer.BlockCopy(BitConverter.GetBytes((uint)(int)hWnd), 0, buffer, 0, 4);
-            WriteAsync((uint)WmsApiCommandCodes.CmdSetRemoteDisplayParent, buffer, buffer.Length);
+            WriteAsync((uint)CommandBusCommand.SetRemoteDisplayWindow, buffer, buffer.Length);
         }
 
         /// <summary>
@@ -615,7 +613,7 @@ namespace IxlaZa.Wms.Teacher.CommandBus
         {
             byte[] buffer = new byte[4];
             Buffer.BlockCopy(BitConverter.GetBytes((uint)(visible ? 1 : 0)), 0, buffer, 0, 4);
-            WriteAsync((uint)WmsApiCommandCodes.CmdSetVisibility, buffer, buffer.Length);
+            WriteAsync((uint)CommandBusCommand.SetVisibility, buffer, buffer.Length);
         }
 
         /// <summary>
@@ -629,7 +627,7 @@ namespace IxlaZa.Wms.Teacher.CommandBus
         {
             byte[] buffer = new byte[4];
             Buffer.BlockCopy(BitConverter.GetBytes(command), 0, buffer, 0, 4);
-            OutstandingCommand oc = Write((uint)WmsApiCommandCodes.CmdSimpleCommand, buffer, buffer.Length, this.Timeout);
+            OutstandingCommand oc = Write((uint)CommandBusCommand.SendCommand, buffer, buffer.Length, this.Timeout);
             if (oc != null)
             {
                 return (uint)oc.ReturnValue;
@@ -650,7 +648,7 @@ namespace IxlaZa.Wms.Teacher.CommandBus
         {
             byte[] buffer = new byte[4];
             Buffer.BlockCopy(BitConverter.GetBytes(command), 0, buffer, 0, 4);
-            WriteAsync((uint)WmsApiCommandCodes.CmdSimpleCommand, buffer, buffer.Length);
+            WriteAsync((uint)CommandBusCommand.SendCommand, buffer, buffer.Length);
         }
 
         /// <summary>
@@ -668,7 +666,7 @@ namespace IxlaZa.Wms.Teacher.CommandBus
             Buffer.BlockCopy(BitConverter.GetBytes(message), 0, buffer, 0, 4);
             Buffer.BlockCopy(BitConverter.GetBytes(wparam), 0, buffer, 4, 4);
             Buffer.BlockCopy(BitConverter.GetBytes(lparam), 0, buffer, 8, 4);
-            OutstandingCommand oc = Write((uint)WmsApiCommandCodes.CmdSendMessage, buffer, buffer.Length, this.Timeout);
+            OutstandingCommand oc = Write((uint)CommandBusCommand.SendMessage, buffer, buffer.Length, this.Timeout);
             // Returns through a cast of ReturnValue, so a Timeout or Abort ends in an exception or
             // a null cast, not a sentinel value.
             return (uint)oc.ReturnValue;
@@ -687,7 +685,7 @@ namespace IxlaZa.Wms.Teacher.CommandBus
             Buffer.BlockCopy(BitConverter.GetBytes(message), 0, buffer, 0, 4);
             Buffer.BlockCopy(BitConverter.GetBytes(wparam), 0, buffer, 4, 4);
             Buffer.BlockCopy(BitConverter.GetBytes(lparam), 0, buffer, 8, 4);
-            WriteAsync((uint)WmsApiCommandCodes.CmdSendMessage, buffer, buffer.Length);
+            WriteAsync((uint)CommandBusCommand.SendMessage, buffer, buffer.Length);
         }
 
         /// <summary>
@@ -723,7 +721,7 @@ namespace IxlaZa.Wms.Teacher.CommandBus
             length += 4;
             length += WriteTargetList(students, buffer, length);
 
-            WriteAsync((uint)WmsApiCommandCodes.CmdSelectItems, buffer, length);
+            WriteAsync((uint)CommandBusCommand.SelectItems, buffer, length);
         }
 
         /// <summary>
@@ -745,7 +743,7 @@ namespace IxlaZa.Wms.Teacher.CommandBus
             length += 4;
             length += WriteTargetList(students, buffer, length);
 
-            OutstandingCommand oc = Write((uint)WmsApiCommandCodes.CmdSimpleCommand, buffer, length, this.Timeout);
+            OutstandingCommand oc = Write((uint)CommandBusCommand.SendCommand, buffer, length, this.Timeout);
             return (uint)oc.ReturnValue;
         }
 
@@ -764,7 +762,7 @@ namespace IxlaZa.Wms.Teacher.CommandBus
             length += 4;
             length += WriteTargetList(students, buffer, length);
 
-            WriteAsync((uint)WmsApiCommandCodes.CmdSimpleCommand, buffer, length);
+            WriteAsync((uint)CommandBusCommand.SendCommand, buffer, length);
         }
 
         /// <summary>
@@ -775,7 +773,7 @@ namespace IxlaZa.Wms.Teacher.CommandBus
         [CLSCompliant(false)]
         public UInt32 StartRemoteAssistance(int timeout)
         {
-            OutstandingCommand oc = Write((uint)WmsApiCommandCodes.CmdStartRemoteAssistance, null, 0, this.Timeout);
+            OutstandingCommand oc = Write((uint)CommandBusCommand.StartRemoteAssistance, null, 0, this.Timeout);
             return (uint)oc.ReturnValue;
         }
 
@@ -787,7 +785,7 @@ namespace IxlaZa.Wms.Teacher.CommandBus
         [CLSCompliant(false)]
         public void SendKeepAlive()
         {
-            WriteAsync((uint)WmsApiCommandCodes.CmdSendKeepAlive, null, 0);
+            WriteAsync((uint)CommandBusCommand.KeepAlive, null, 0);
         }
 
 
@@ -799,7 +797,7 @@ namespace IxlaZa.Wms.Teacher.CommandBus
         [CLSCompliant(false)]
         public UInt32 StartShowStudentToStudents(int timeout)
         {
-            OutstandingCommand oc = Write((uint)WmsApiCommandCodes.CmdStartShowStudentToStudents, null, 0, this.Timeout);
+            OutstandingCommand oc = Write((uint)CommandBusCommand.StartShowStudentToStudents, null, 0, this.Timeout);
             return (uint)oc.ReturnValue;
         }
 
@@ -818,7 +816,7 @@ namespace IxlaZa.Wms.Teacher.CommandBus
             int offset = 4;
             Buffer.BlockCopy(BitConverter.GetBytes(id), 0, packetBuffer, offset, 4);
             offset += 4;
-            OutstandingCommand oc = Write((uint)WmsApiCommandCodes.CmdGetResource, packetBuffer, offset, timeout);
+            OutstandingCommand oc = Write((uint)CommandBusCommand.GetResource, packetBuffer, offset, timeout);
             return oc.ReturnValue;
         }
 

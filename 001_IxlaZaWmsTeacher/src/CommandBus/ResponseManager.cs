@@ -47,37 +47,35 @@ namespace  IxlaZa.Wms.Teacher.CommandBus
             }
             switch (args.ResponseCode)
             {
-                case (uint)WmsApiResponse.UpdateResource:
+                case (uint)CommandBusResponse.UpdateResource:
                     HandleUpdateResource(currentPipe, args);
                     break;
-                case (uint)NGKApiResponse.JoinSessionSucceeded:
-                case (uint)NGKApiResponse.JoinSessionFailed:
-                // Every code without its own case, including both join results, is treated as a
-                // command completion carrying the id at 4 and a sequence position at 12.
+                // Every code without its own case is treated as a command completion carrying the
+                // id at 4 and a sequence position at 12.
                 default:
                     uint ngkId = BitConverter.ToUInt32(args.Payload, 4);
                     uint sequencePosition = BitConverter.ToUInt32(args.Payload, 12);
                     currentPipe.CompleteCommand(ngkId, sequencePosition);
                     break;
-                case (uint)WmsApiResponse.UpdateStudent:
+                case (uint)CommandBusResponse.UpdateStudent:
                     HandleUpdateStudent(args);
                     break;
-                case (uint)WmsApiResponse.RemoveStudent:
+                case (uint)CommandBusResponse.RemoveStudent:
                     HandleRemoveStudent(args);
                     break;
-                case (uint)WmsApiResponse.StudentThumbnail:
+                case (uint)CommandBusResponse.StudentThumbnail:
                     HandleStudentThumbnail(args);
                     break;
-                case (uint)WmsApiResponse.UpdateMenus:
+                case (uint)CommandBusResponse.UpdateMenus:
                     HandleUpdateMenus(args);
                     break;
-                case (uint)WmsApiResponse.UpdateConsoleStatus:
+                case (uint)CommandBusResponse.UpdateConsoleStatus:
                     HandleUpdateConsoleStatus(args);
                     break;
-                case (uint)WmsApiResponse.AddStatusMessage:
+                case (uint)CommandBusResponse.AddStatusMessage:
                     HandleAddStatusMessage(args);
                     break;
-                case (uint)WmsApiResponse.SelectStudents:
+                case (uint)CommandBusResponse.SelectStudents:
                     HandleSelectStudents(args);
                     break;
             }
@@ -276,7 +274,7 @@ namespace  IxlaZa.Wms.Teacher.CommandBus
             if (currentStudent != null)
             {
                 Console.Singleton.RemoveStudent(currentStudent);
-                Finalizer.FinalizeResponse(new StudentListChangedEventArgs { Student = currentStudent, Change = StudentListChange.Added });
+                Finalizer.FinalizeResponse(new StudentListChangedEventArgs { Student = currentStudent, Change = StudentListChange.Removed });
             }
         }
 

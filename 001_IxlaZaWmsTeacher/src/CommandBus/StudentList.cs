@@ -1,5 +1,8 @@
+using System.Threading;
+using System.Windows;
+using System.Windows.Threading;
+using System.Diagnostics.CodeAnalysis;
 using IxlaZa.Wms.Teacher.CommandBus;
-using Utils.Windows;
 
 namespace IxlaZa.Wms.Teacher.CommandBus
 {
@@ -15,4 +18,25 @@ namespace IxlaZa.Wms.Teacher.CommandBus
     public delegate void UpdateMenusResponseEventHandler(object sender, UpdateMenusResponseEventArgs e);
     public delegate void UpdatedStringTableResponseEventHandler(object sender, UpdatedStringTableResponseEventArgs e);
     public delegate void SelectStudentsResponseEventHandler(object sender, SelectStudentsResponseEventArgs e);
+
+    /// <summary>
+    /// Result of waiting on a pipe reply: Completed when it arrived, Aborted when the wait was cut
+    /// short, and Timeout when time ran out.
+    /// </summary>
+    public enum WaitResult
+    {
+        Completed,
+        Aborted,
+        Timeout
+    }
+
+    /// <summary>
+    /// Tells list subscribers whether a student was added or removed. An update to an existing
+    /// student is not one of these values.
+    /// </summary>
+    public enum StudentListChange
+    {
+        Added,
+        Removed
+    }
 }

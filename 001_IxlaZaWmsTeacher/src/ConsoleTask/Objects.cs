@@ -34,6 +34,18 @@ namespace IxlaZa.Wms.Teacher.ConsoleTask
         }
 
         public event EventHandler CanExecuteChanged;
+
+        /// <summary>
+        /// A task that overrides neither method can never run and does nothing.
+        /// </summary>
+        public virtual bool CanExecute(object parameter)
+        {
+            return false;
+        }
+
+        public virtual void Execute(object parameter)
+        {
+        }
     }
 
     /// <summary>
@@ -62,7 +74,7 @@ namespace IxlaZa.Wms.Teacher.ConsoleTask
         /// the command is available only while the command pipe is connected and its menu item is
         /// enabled.
         /// </summary>
-        public virtual bool CanExecute(object parameter)
+        public override bool CanExecute(object parameter)
         {
             if (Command == WmsApiCommand.None)
             {
@@ -91,7 +103,7 @@ namespace IxlaZa.Wms.Teacher.ConsoleTask
         /// A null parameter sends the command alone. A list of students selects them first. Any
         /// other type throws. The call returns without waiting for a reply.
         /// </summary>
-        public virtual void Execute(object parameter)
+        public override void Execute(object parameter)
         {
             if (Command == WmsApiCommand.None)
             {
@@ -147,7 +159,7 @@ namespace IxlaZa.Wms.Teacher.ConsoleTask
         /// Same parameter rules as AsyncCommandTask.Execute, but each send waits for up to
         /// Console.DefaultCommandTimeout.
         /// </summary>
-        public virtual void Execute(object parameter)
+        public override void Execute(object parameter)
         {
             if (Command == WmsApiCommand.None)
             {

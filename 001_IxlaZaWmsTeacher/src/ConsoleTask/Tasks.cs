@@ -4,6 +4,7 @@ namespace IxlaZa.Wms.Teacher.ConsoleTask
     using System.Collections.Generic;
     using System.Windows.Input;
     using IxlaZa.Wms.Teacher.CommandBus;
+    using Console = IxlaZa.Wms.Teacher.Console;
 
     #region MessageTask
 
