@@ -4,6 +4,7 @@ using System.Threading;
 using IxlaZa.Wms.Teacher;
 using IxlaZa.Wms.Teacher.CommandBus;
 using IxlaZa.Wms.Teacher.ConsoleTask;
+using WmsTeacherStandIn;
 using Xunit;
 using Console = IxlaZa.Wms.Teacher.Console;
 
@@ -15,8 +16,8 @@ namespace IxlaZa.Wms.Tests
     /// </summary>
     public class TeacherOfflineTests
     {
-        const uint UpdateStudent = 0xae000004, RemoveStudent = 0xae000005, StudentThumbnail = 0xae000006,
-            UpdateMenus = 0xae000007, AddStatusMessage = 0xae000009, SelectStudents = 0xae00000a;
+        const uint RemoveStudent = Program.RemoveStudent, StudentThumbnail = Program.StudentThumbnail,
+            UpdateMenus = Program.UpdateMenus, AddStatusMessage = Program.AddStatusMessage, SelectStudents = Program.SelectStudents;
 
         static Pipe Pipe { get { return Console.Singleton.CommandPipe; } }
         static ResponseManager Manager { get { return Pipe.ResponseManager; } }
@@ -86,7 +87,7 @@ namespace IxlaZa.Wms.Tests
                     Assert.Same(ann, Console.Singleton.FindStudentByAddressAndPort(0x0100007f, 5001));
                     Assert.True(ann.IsBlanked);
 
-                    Feed(Frames.Build(RemoveStudent, 0, 0x0100007fu, 5001u, "pc-Ann"));
+                    Feed(Frames.Args(new Frame(RemoveStudent, 0).Add(0x0100007fu, 5001u, "pc-Ann")));
                     Assert.True(done.Wait(5000));
                     Assert.Null(Console.Singleton.FindStudentByAddressAndPort(0x0100007f, 5001));
                 }
@@ -102,21 +103,21 @@ namespace IxlaZa.Wms.Tests
         [Fact]
         public void ImagesWithinTheFrameAreTakenAndOutOfBoundsOnesSkipped()
         {
-            Feed(Frames.Student(0x0200007f, 5002, "Ben", 1, new Blob { Data = Frames.Png(16, 16), WithLength = true }));
+            Feed(Frames.Student(0x0200007f, 5002, "Ben", 1, new EncodedImage { Data = Frames.Png(16, 16), WithLength = true }));
             Student ben = Console.Singleton.FindStudentByAddressAndPort(0x0200007f, 5002);
             Assert.Equal(16, ben.StateIconImage.Width);
 
             // An icon said to run past the frame's end is logged and skipped; the rest applies.
-            var bad = Frames.Student(0x0200007f, 5002, "Ben", 2, new Blob { Data = Frames.Png(8, 8), WithLength = true });
+            var bad = Frames.Student(0x0200007f, 5002, "Ben", 2, new EncodedImage { Data = Frames.Png(8, 8), WithLength = true });
             BitConverter.GetBytes(100000u).CopyTo(bad.Payload, 68);
             Feed(bad);
             Assert.Equal(16, ben.StateIconImage.Width);
             Assert.True(ben.IsBlanked);
 
-            Feed(Frames.Build(StudentThumbnail, 0, 0x0200007fu, 5002u, "pc-Ben", new Blob { Data = Frames.Png(64, 48) }));
+            Feed(Frames.Args(new Frame(StudentThumbnail, 0).Add(0x0200007fu, 5002u, "pc-Ben", new EncodedImage { Data = Frames.Png(64, 48) })));
             Assert.Equal(48, ben.Thumbnail.Height);
 
-            var past = Frames.Build(StudentThumbnail, 0, 0x0200007fu, 5002u, "pc-Ben", new Blob { Data = Frames.Png(20, 20) });
+            var past = Frames.Args(new Frame(StudentThumbnail, 0).Add(0x0200007fu, 5002u, "pc-Ben", new EncodedImage { Data = Frames.Png(20, 20) }));
             BitConverter.GetBytes(900000u).CopyTo(past.Payload, 24);
             Feed(past);
             Assert.Equal(48, ben.Thumbnail.Height);
@@ -133,12 +134,12 @@ namespace IxlaZa.Wms.Tests
             {
                 using (new Dispatcher(Manager))
                 {
-                    Feed(Frames.Build(UpdateMenus, 0,
+                    Feed(Frames.Args(new Frame(UpdateMenus, 0).Add(
                         (uint)WmsApiCommand.IdmThumbnailsLarge, 0x8u,
                         0u, 0x8u,
                         (uint)WmsApiCommand.IdmBlankScreen, 0x2u,
                         50000u, 0u,
-                        (uint)WmsApiCommand.IdmUnblankScreen, 0u));
+                        (uint)WmsApiCommand.IdmUnblankScreen, 0u)));
                 }
             }
             finally
@@ -199,9 +200,9 @@ namespace IxlaZa.Wms.Tests
                 Feed(Frames.Student(0x0400007f, 5004, "Di", 1));
                 using (new Dispatcher(Manager))
                 {
-                    Feed(Frames.Build(AddStatusMessage, 0, "Blanked Di"));
-                    Feed(Frames.Build(SelectStudents, 0, 0x0400007fu, 5004u, 1u));
-                    Feed(Frames.Build(SelectStudents, 0, 0x0500007fu, 5005u, 1u));
+                    Feed(Frames.Args(new Frame(AddStatusMessage, 0).Add("Blanked Di")));
+                    Feed(Frames.Args(new Frame(SelectStudents, 0).Add(0x0400007fu, 5004u, 1u)));
+                    Feed(Frames.Args(new Frame(SelectStudents, 0).Add(0x0500007fu, 5005u, 1u)));
                 }
             }
             finally
