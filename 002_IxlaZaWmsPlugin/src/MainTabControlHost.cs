@@ -333,7 +333,7 @@ namespace IxlaZa.Wms.Plugin
       btnCoBrowse.CheckOnClick = true;
 
       btnRefresh.Image = IxlaZa.Wms.Plugin.Menu.ToolbarMenu.Refresh;
-      btnRefresh.Tag = TaskManager.Singleton.GetTask(typeof(ButtonRefreshViewTask));
+      btnRefresh.Tag = TaskManager.Singleton.GetTask(typeof(IxlaZa.Wms.Teacher.ConsoleTask.ButtonRefreshViewTask));
       btnRefresh.Text = toolTips[18];
 
       btnOptions.Image = IxlaZa.Wms.Plugin.Menu.ToolbarMenu.Options;
@@ -390,6 +390,10 @@ namespace IxlaZa.Wms.Plugin
       // ParentForm is available only once the control sits on a form, so the closing hook is added
       // at Load rather than in the constructor.
       ParentForm.FormClosing += MainTabControl_FormClosing;
+
+      // The lower pane follows the status window and enrollment messages menu items.
+      ((TaskBase)TaskManager.Singleton.GetTask(typeof(IxlaZa.Wms.Teacher.ConsoleTask.ViewStatusWindowTask))).CanExecuteChanged += MainTabControl_CanExecuteChanged;
+      ((TaskBase)TaskManager.Singleton.GetTask(typeof(IxlaZa.Wms.Teacher.ConsoleTask.ShowEnrollmentMessages2Task))).CanExecuteChanged += MainTabControl_CanExecuteChanged;
 
       // kick off a startup thread
       Thread wt = new Thread(new ParameterizedThreadStart(OnStartup));
@@ -454,8 +458,8 @@ namespace IxlaZa.Wms.Plugin
 
       // ExecuteOnMainThread returns only after the action has run or been dropped during shutdown,
       // so these tasks run after the menus and toolbar are set up.
-      TaskManager.Singleton.GetTask(typeof(ChangeToDetailsViewTask)).Execute(null);
-      TaskManager.Singleton.GetTask(typeof(RefreshViewTask)).Execute(null);
+      TaskManager.Singleton.GetTask(typeof(IxlaZa.Wms.Teacher.ConsoleTask.ChangeToDetailsViewTask)).Execute(null);
+      TaskManager.Singleton.GetTask(typeof(IxlaZa.Wms.Teacher.ConsoleTask.RefreshViewTask)).Execute(null);
     }
 
     protected int ConsoleLoadCount { get; set; }
@@ -684,8 +688,8 @@ namespace IxlaZa.Wms.Plugin
 
     protected void MainTabControl_CanExecuteChanged(object sender, EventArgs e)
     {
-      CheckedSyncCommandTask command = TaskManager.Singleton.GetTask(typeof(ShowEnrollmentMessages2Task)) as CheckedSyncCommandTask;
-      CheckedSyncCommandTask showStatusCommand = TaskManager.Singleton.GetTask(typeof(ViewStatusWindowTask)) as CheckedSyncCommandTask;
+      CheckedSyncCommandTask command = TaskManager.Singleton.GetTask(typeof(IxlaZa.Wms.Teacher.ConsoleTask.ShowEnrollmentMessages2Task)) as CheckedSyncCommandTask;
+      CheckedSyncCommandTask showStatusCommand = TaskManager.Singleton.GetTask(typeof(IxlaZa.Wms.Teacher.ConsoleTask.ViewStatusWindowTask)) as CheckedSyncCommandTask;
       Action action = null;
       // The status window takes precedence when both are checked. With neither checked, the lower
       // pane is collapsed.

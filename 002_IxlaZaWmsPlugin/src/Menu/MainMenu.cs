@@ -346,30 +346,30 @@ namespace IxlaZa.Wms.Plugin.Menu
                 Text = Console.Singleton.GetString(StringTableKey.Menu_SwitchView)
             };
 
-            MenuManager.AddMenuItemFromType(switchViewMenu.DropDownItems, typeof(ChangeToSmallThumbnailsViewTask));
-            MenuManager.AddMenuItemFromType(switchViewMenu.DropDownItems, typeof(ChangeToMediumThumbnailsViewTask));
-            MenuManager.AddMenuItemFromType(switchViewMenu.DropDownItems, typeof(ChangeToLargeThumbnailsViewTask));
-            MenuManager.AddMenuItemFromType(switchViewMenu.DropDownItems, typeof(ChangeToExtraLargeThumbnailsViewTask));
+            MenuManager.AddMenuItemFromType(switchViewMenu.DropDownItems, typeof(IxlaZa.Wms.Teacher.ConsoleTask.ChangeToSmallThumbnailsViewTask));
+            MenuManager.AddMenuItemFromType(switchViewMenu.DropDownItems, typeof(IxlaZa.Wms.Teacher.ConsoleTask.ChangeToMediumThumbnailsViewTask));
+            MenuManager.AddMenuItemFromType(switchViewMenu.DropDownItems, typeof(IxlaZa.Wms.Teacher.ConsoleTask.ChangeToLargeThumbnailsViewTask));
+            MenuManager.AddMenuItemFromType(switchViewMenu.DropDownItems, typeof(IxlaZa.Wms.Teacher.ConsoleTask.ChangeToExtraLargeThumbnailsViewTask));
             // No separator is placed between the switch view submenu and the details view item, so
             // they read as one group.
             viewMenu.DropDownItems.Add(switchViewMenu);
 
-            MenuManager.AddMenuItemFromType(viewMenu.DropDownItems, typeof(ChangeToDetailsViewTask));
+            MenuManager.AddMenuItemFromType(viewMenu.DropDownItems, typeof(IxlaZa.Wms.Teacher.ConsoleTask.ChangeToDetailsViewTask));
             viewMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.SeparatorMenu));
 
-            MenuManager.AddMenuItemFromType(viewMenu.DropDownItems, typeof(ChangeToScreenFeedViewTask));
+            MenuManager.AddMenuItemFromType(viewMenu.DropDownItems, typeof(IxlaZa.Wms.Teacher.ConsoleTask.ChangeToScreenFeedViewTask));
             viewMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.SeparatorMenu));
 
-            MenuManager.AddMenuItemFromType(viewMenu.DropDownItems, typeof(ViewStatusWindowTask));
-            MenuManager.AddMenuItemFromType(viewMenu.DropDownItems, typeof(ShowEnrollmentMessages2Task));
+            MenuManager.AddMenuItemFromType(viewMenu.DropDownItems, typeof(IxlaZa.Wms.Teacher.ConsoleTask.ViewStatusWindowTask));
+            MenuManager.AddMenuItemFromType(viewMenu.DropDownItems, typeof(IxlaZa.Wms.Teacher.ConsoleTask.ShowEnrollmentMessages2Task));
             viewMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.SeparatorMenu));
 
             MenuManager.AddMenuItemFromType(viewMenu.DropDownItems, typeof(ProfileLoadTask));
             MenuManager.AddMenuItemFromType(viewMenu.DropDownItems, typeof(ProfileSaveTask));
             viewMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.SeparatorMenu));
 
-            MenuManager.AddMenuItemFromType(viewMenu.DropDownItems, typeof(SelectAllStudentsTask));
-            MenuManager.AddMenuItemFromType(viewMenu.DropDownItems, typeof(RefreshViewTask));
+            MenuManager.AddMenuItemFromType(viewMenu.DropDownItems, typeof(IxlaZa.Wms.Teacher.ConsoleTask.SelectAllStudentsTask));
+            MenuManager.AddMenuItemFromType(viewMenu.DropDownItems, typeof(IxlaZa.Wms.Teacher.ConsoleTask.RefreshViewTask));
 
             return viewMenu;
         }

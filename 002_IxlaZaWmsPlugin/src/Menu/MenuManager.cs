@@ -10,7 +10,6 @@ using System.Threading;
 using IxlaZa.Wms.Teacher.ConsoleTask;
 using IxlaZa.Wms.Plugin.PluginTask;
 using System.Windows.Input;
-using Utils;
 using Console = IxlaZa.Wms.Teacher.Console;
 using MenuItem = IxlaZa.Wms.Teacher.CommandBus.MenuItem;
 namespace IxlaZa.Wms.Plugin.Menu
@@ -148,8 +147,18 @@ namespace IxlaZa.Wms.Plugin.Menu
                 try
                 {
                     // Ids with no tracked items throw KeyNotFoundException here, and that is
-                    // caught and skipped.
-                    List<ToolStripItem> menuList = Singleton.TasksByIdentifier[item.Id];
+                    // caught and skipped. On a reconnect the UI thread adds items meanwhile, so a
+                    // copy is taken under the lock that it adds under.
+                    ToolStripItem[] menuList;
+                    Singleton.RefreshLock.WaitOne();
+                    try
+                    {
+                        menuList = Singleton.TasksByIdentifier[item.Id].ToArray();
+                    }
+                    finally
+                    {
+                        Singleton.RefreshLock.ReleaseMutex();
+                    }
                     foreach (ToolStripItem menuItem in menuList)
                     {
                         // Every item sharing the task's menu string is refreshed, so an entry in

@@ -471,11 +471,11 @@ namespace IxlaZa.Wms.Plugin.Menu
         protected static ContextMenuStrip CreateViewMenu()
         {
             ContextMenuStrip contextMenuStrip = new ContextMenuStrip();
-            MenuManager.AddMenuItemFromType(contextMenuStrip.Items, typeof(ChangeToSmallThumbnailsViewTask));
-            MenuManager.AddMenuItemFromType(contextMenuStrip.Items, typeof(ChangeToMediumThumbnailsViewTask));
-            MenuManager.AddMenuItemFromType(contextMenuStrip.Items, typeof(ChangeToLargeThumbnailsViewTask));
-            MenuManager.AddMenuItemFromType(contextMenuStrip.Items, typeof(ChangeToExtraLargeThumbnailsViewTask));
-            MenuManager.AddMenuItemFromType(contextMenuStrip.Items, typeof(ChangeToDetailsViewTask));
+            MenuManager.AddMenuItemFromType(contextMenuStrip.Items, typeof(IxlaZa.Wms.Teacher.ConsoleTask.ChangeToSmallThumbnailsViewTask));
+            MenuManager.AddMenuItemFromType(contextMenuStrip.Items, typeof(IxlaZa.Wms.Teacher.ConsoleTask.ChangeToMediumThumbnailsViewTask));
+            MenuManager.AddMenuItemFromType(contextMenuStrip.Items, typeof(IxlaZa.Wms.Teacher.ConsoleTask.ChangeToLargeThumbnailsViewTask));
+            MenuManager.AddMenuItemFromType(contextMenuStrip.Items, typeof(IxlaZa.Wms.Teacher.ConsoleTask.ChangeToExtraLargeThumbnailsViewTask));
+            MenuManager.AddMenuItemFromType(contextMenuStrip.Items, typeof(IxlaZa.Wms.Teacher.ConsoleTask.ChangeToDetailsViewTask));
             return contextMenuStrip;
         }
         /// <summary>

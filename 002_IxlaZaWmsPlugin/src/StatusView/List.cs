@@ -65,7 +65,7 @@ namespace IxlaZa.Wms.Plugin.StatusView
           Action act = ()=>
           {
             var col = new ColumnHeader();
-            if (title == StatusViewTitle.StatusView)
+            if (title == StatusViewTitle.StatusMessages)
             {
               col.Text = Console.Singleton.GetString(StringTableKey.StatusViewTitle);
             }
@@ -84,9 +84,10 @@ namespace IxlaZa.Wms.Plugin.StatusView
 		{
             Action act = () =>
             {
-                // Messages may arrive on a non-UI thread, hence the marshalling.
+                // Messages may arrive on a non-UI thread, hence the marshalling. Mono's ListView
+                // cannot scroll while the pane is collapsed, so only a shown list scrolls.
                 ListViewItem item = Items.Add(e.Message);
-                if (item != null && EnsureNewItemsVisible)
+                if (item != null && EnsureNewItemsVisible && Visible)
                 {
                     item.EnsureVisible();
                 }
