@@ -188,7 +188,14 @@ namespace WmsTeacherStandIn
 
         static void Log(string format, params object[] args)
         {
-            System.Console.WriteLine("WmsTeacher: " + String.Format(CultureInfo.InvariantCulture, format, args));
+            try
+            {
+                System.Console.WriteLine("WmsTeacher: " + String.Format(CultureInfo.InvariantCulture, format, args));
+            }
+            catch (IOException)
+            {
+                // The program that started this one has gone, and its console with it.
+            }
         }
 
         static void Touch()

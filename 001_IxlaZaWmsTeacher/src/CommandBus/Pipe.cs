@@ -232,8 +232,10 @@ namespace IxlaZa.Wms.Teacher.CommandBus
                 }
                 this.PipeClient = new NamedPipeClientStream(PipeServer, PipeName, PipeDirection.InOut, PipeOptions.WriteThrough | PipeOptions.Asynchronous);
                 // The counter restarts at 0 on each connection, so the first request, the sync,
-                // uses id 0.
+                // uses id 0; commands still pending from the last connection (aborted by its
+                // disconnect) would hold those ids, so they go.
                 CommandCounter = 0;
+                OutstandingCommands.Clear();
 
                 this.PipeClient.Connect(timeout);
 
