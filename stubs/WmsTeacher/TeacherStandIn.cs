@@ -450,8 +450,8 @@ namespace WmsTeacherStandIn
                     changed = pupils;
                     SetBits(pupils, Broadcast, false);
                     break;
-                case WmsApiCommand.IdmShowStudentScreenToStudents:
-                case WmsApiCommand.IdmButtonShowStudentScreenToStudents: showingStudent = !showingStudent || command == WmsApiCommand.IdmShowStudentScreenToStudents; break;
+                case WmsApiCommand.IdmShowStudentScreenToStudents: showingStudent = true; break;
+                case WmsApiCommand.IdmButtonShowStudentScreenToStudents: showingStudent = !showingStudent; break;
                 case WmsApiCommand.IdmStopShowingStudent: showingStudent = false; break;
                 case WmsApiCommand.IdmViewStudentScreen:
                     viewing = true;

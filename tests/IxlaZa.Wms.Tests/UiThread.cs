@@ -26,25 +26,31 @@ namespace IxlaZa.Wms.Tests
         {
             get
             {
-                if (loop == null)
-                {
-                    var ready = new ManualResetEventSlim();
-                    var thread = new Thread(() =>
-                    {
-                        window = new Dashboard.DashboardWindow();
-                        studentList = new IxlaZa.Wms.Plugin.StudentListView.ListView { View = View.Details, Dock = DockStyle.Fill };
-                        loop = new Form { ShowInTaskbar = false, Text = "test UI thread" };
-                        loop.Controls.Add(studentList);
-                        loop.Load += (s, e) => ready.Set();
-                        Application.Run(loop);
-                    });
-                    thread.IsBackground = true;
-                    thread.SetApartmentState(ApartmentState.STA);
-                    thread.Start();
-                    ready.Wait();
-                }
+                Start();
                 return loop;
             }
+        }
+
+        static void Start()
+        {
+            if (loop != null)
+            {
+                return;
+            }
+            var ready = new ManualResetEventSlim();
+            var thread = new Thread(() =>
+            {
+                window = new Dashboard.DashboardWindow();
+                studentList = new IxlaZa.Wms.Plugin.StudentListView.ListView { View = View.Details, Dock = DockStyle.Fill };
+                loop = new Form { ShowInTaskbar = false, Text = "test UI thread" };
+                loop.Controls.Add(studentList);
+                loop.Load += (s, e) => ready.Set();
+                Application.Run(loop);
+            });
+            thread.IsBackground = true;
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            ready.Wait();
         }
 
         public static void Do(Action action)
@@ -61,7 +67,7 @@ namespace IxlaZa.Wms.Tests
         {
             get
             {
-                Loop.ToString();
+                Start();
                 return window;
             }
         }
@@ -70,7 +76,7 @@ namespace IxlaZa.Wms.Tests
         {
             get
             {
-                Loop.ToString();
+                Start();
                 return studentList;
             }
         }

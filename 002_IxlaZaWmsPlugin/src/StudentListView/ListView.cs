@@ -207,7 +207,7 @@ namespace IxlaZa.Wms.Plugin.StudentListView
                 {
                     return;
                 }
-                var item = new ListViewItem { Tag = student, Name = student.Id };
+                var item = new ListViewItem { Tag = student };
                 while (item.SubItems.Count < ColumnKeys.Length)
                 {
                     item.SubItems.Add("");
