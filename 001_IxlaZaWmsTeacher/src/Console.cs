@@ -222,7 +222,10 @@ namespace IxlaZa.Wms.Teacher
             {
                 // During shutdown nothing is cleared and Disconnected is not raised, so
                 // subscribers see no event.
-                this.Students.Clear();
+                lock (this.Students)
+                {
+                    this.Students.Clear();
+                }
                 // Emptying the string cache makes GetString ask the remote side again, or re-read
                 // the local resources, after the next connect.
                 this.RemoteStringTable.Clear();
@@ -472,9 +475,16 @@ namespace IxlaZa.Wms.Teacher
                 {
                     // This is a substring match, so any process whose name contains WMSTEACHER
                     // counts. Processes in other sessions on the shared server are ignored.
-                    if (process.ProcessName.ToUpper().Contains("WMSTEACHER") && process.SessionId == Process.GetCurrentProcess().SessionId)
+                    try
                     {
-                        return true;
+                        if (process.ProcessName.ToUpper().Contains("WMSTEACHER") && process.SessionId == Process.GetCurrentProcess().SessionId)
+                        {
+                            return true;
+                        }
+                    }
+                    catch (InvalidOperationException)
+                    {
+                        // The process ended after the list was taken, so it is not running.
                     }
                 }
 
@@ -536,7 +546,7 @@ namespace IxlaZa.Wms.Teacher
                 if (selectionChanged != value)
                 {
                     selectionChanged = value;
-                    this.OnPropertyChanged("HasSelectionChanged");
+                    this.OnPropertyChanged("HasSelectedChanged");
                 }
             }
         }
@@ -699,7 +709,7 @@ namespace IxlaZa.Wms.Teacher
                     StringBuilder sb = new StringBuilder();
 
                     int formatMarkers = 0;
-                    for (int index = 0; index != rawString.Length; )
+                    for (int index = 0; index < rawString.Length; )
                     {
                         char c = rawString[index];
                         if (c == '%')
@@ -710,7 +720,8 @@ namespace IxlaZa.Wms.Teacher
                             ++formatMarkers;
 
                             // Each '%' and the character after it become one ordinal. Example: "Hi
-                            // %s, %d left" becomes "Hi {0}, {1} left".
+                            // %s, %d left" becomes "Hi {0}, {1} left"; a '%' at the end becomes one
+                            // alone.
                             index += 2;
                         }
                         else

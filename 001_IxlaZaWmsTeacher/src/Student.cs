@@ -135,12 +135,12 @@ namespace IxlaZa.Wms.Teacher
         public string IPAddressString()
         {
             // Address holds the first octet in its lowest byte, so 0x0100A8C0 prints as
-            // 192.168.0.1.
+            // 192.168.0.1; the port is byte-swapped as in Id.
             return (string.Format(CultureInfo.InvariantCulture, "{0}.{1}.{2}.{3}:{4}", (Int32)(this.Address & 0xFF),
                                                                                        (Int32)((this.Address & 0xFF00) >> 8),
                                                                                        (Int32)((this.Address & 0xFF0000) >> 16),
                                                                                        (Int32)((this.Address & 0xFF000000) >> 24),
-                                                                                       (Int32)this.TcpPort));
+                                                                                       (Int32)(((this.TcpPort >> 8) | (this.TcpPort << 8)) & 0xFFFF)));
         }
 
         /// <summary>
@@ -187,7 +187,7 @@ namespace IxlaZa.Wms.Teacher
             set
             {
                 this.versionDisplayString = value;
-                OnPropertyChanged("Version");
+                OnPropertyChanged("VersionDisplayString");
             }
         }
 
@@ -358,9 +358,9 @@ namespace IxlaZa.Wms.Teacher
 
         public override int GetHashCode()
         {
-            // Id derives from the same address and port that Equals compares, so equal students
-            // hash alike.
-            return this.Id.GetHashCode();
+            // Built from the same address and port that Equals compares, so equal students hash
+            // alike, a new student (whose Id was never set) included.
+            return Student.IdFromAddressAndPort(this.address, this.tcpPort).GetHashCode();
         }
 
         /// <summary>

@@ -111,7 +111,7 @@ namespace IxlaZa.Wms.Tests
             UiThread.Do(() => { Tab.Toolbar.Enabled = true; Tab.MainMenu.Enabled = true; });
             TeacherProgram.Connect();
             Until(() => UiThread.Get(() => Tab.StudentView.Items.Count) == 4, "the students listed");
-            Until(() => UiThread.Get(() => Tab.Toolbar.Visible && Tab.StudentView.View == View.Details), "the toolbar and details view");
+            Until(() => UiThread.Get(() => Tab.Toolbar.Visible && Tab.StudentView.View == View.Details && Tab.StudentView.Columns.Count == 10), "the toolbar and details view");
             Assert.Equal(new[] { "Demonstrate", "Monitor", "Restrict", "Administer", "View", "Help" },
                 UiThread.Get(() => Tab.MainMenu.Items.Cast<ToolStripItem>().Select(i => i.Text).ToArray()));
             Assert.Equal("Student", UiThread.Get(() => Tab.StudentView.Columns[1].Text));

@@ -163,10 +163,11 @@ namespace IxlaZa.Wms.Tests
             Console.Singleton.PropertyChanged += handler;
             try
             {
-                Manager.OnUpdateConsole(new UpdateConsoleStatusResponseEventArgs { TeacherState = (uint)ConsoleState.Peeking, RefreshingStudentList = true, MachineNamesUnique = false });
+                Manager.OnUpdateConsole(new UpdateConsoleStatusResponseEventArgs { TeacherState = (uint)ConsoleState.Peeking, RefreshingStudentList = true, SelectionChanged = true, MachineNamesUnique = false });
                 Assert.Equal(ConsoleState.ViewingStudentScreen, Console.Singleton.State);
                 Assert.True(Console.Singleton.IsRefreshingStudentList);
                 Assert.Contains("State", changed);
+                Assert.Contains("HasSelectedChanged", changed);
 
                 // With machine names not unique, only address and port match a student.
                 Feed(Frames.Student(0x0300007f, 5003, "Cy", 1));

@@ -58,6 +58,8 @@ namespace IxlaZa.Wms.Tests
             Console.Singleton.Connected += handler;
             try
             {
+                // A second pipe in the process leaves the pipe name as it is.
+                new Pipe(1000).Dispose();
                 TeacherProgram.Connect();
                 Assert.True(connected.Wait(5000));
                 Assert.True(Console.Singleton.CommandPipe.IsConnected);
@@ -82,6 +84,17 @@ namespace IxlaZa.Wms.Tests
                     Assert.Throws<SynchronizationException>(() => Console.Singleton.ConnectCommandPipe());
                 }
                 Assert.False(Console.Singleton.CommandPipe.IsConnected);
+
+                // A sync that timed out leaves nothing behind that stops the next connect.
+                using (new FakeTeacher(null))
+                {
+                    Assert.Throws<TimeoutException>(() => Console.Singleton.ConnectCommandPipe());
+                }
+                using (new FakeTeacher(0xEBEBEBEB))
+                {
+                    Console.Singleton.ConnectCommandPipe();
+                    Assert.True(Console.Singleton.CommandPipe.IsConnected);
+                }
             }
             finally
             {
@@ -279,6 +292,7 @@ namespace IxlaZa.Wms.Tests
             string tooltip = Console.Singleton.GetString(StringTableKey.ThumbTooltip1);
             Assert.Equal("{0} is on channel {1}", tooltip);
             Assert.Same(tooltip, Console.Singleton.GetString(StringTableKey.ThumbTooltip1));
+            Assert.Equal("Updating {0}{1}", Console.Singleton.GetString(StringTableKey.ThumbnailUpdating));
             Assert.Equal("Select All\tCtrl+A", Console.Singleton.GetString(StringTableKey.MenuSelectAll));
             // Not served by the teacher program: the local table answers.
             Assert.Equal("Monitor", Console.Singleton.GetString(StringTableKey.PopupMonitor));

@@ -156,14 +156,15 @@ namespace IxlaZa.Wms.Tests
 
     /// <summary>
     /// A peer of the test's own on the teacher program's pipe: it answers the sync with the given
-    /// echo and records the request codes it reads. The teacher program must not be running.
+    /// echo (none for null) and records the request codes it reads. The teacher program must not
+    /// be running.
     /// </summary>
     class FakeTeacher : IDisposable
     {
         readonly NamedPipeServerStream server = new NamedPipeServerStream(TeacherProgram.PipeName, PipeDirection.InOut, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous);
         public readonly List<uint> Requests = new List<uint>();
 
-        public FakeTeacher(uint echo)
+        public FakeTeacher(uint? echo)
         {
             var thread = new Thread(() =>
             {
@@ -182,9 +183,9 @@ namespace IxlaZa.Wms.Tests
                         {
                             Requests.Add(BitConverter.ToUInt32(header, 0));
                         }
-                        if (BitConverter.ToUInt32(header, 0) == (uint)CommandBusCommand.Synchronize)
+                        if (echo.HasValue && BitConverter.ToUInt32(header, 0) == (uint)CommandBusCommand.Synchronize)
                         {
-                            byte[] reply = new Frame(Program.Synchronized, BitConverter.ToUInt32(header, 4)).Add(echo).ToArray();
+                            byte[] reply = new Frame(Program.Synchronized, BitConverter.ToUInt32(header, 4)).Add(echo.Value).ToArray();
                             server.Write(reply, 0, reply.Length);
                         }
                     }

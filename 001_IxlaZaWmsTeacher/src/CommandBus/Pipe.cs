@@ -45,9 +45,9 @@ namespace IxlaZa.Wms.Teacher.CommandBus
             // The session id is added to the name, giving one pipe per session, e.g.
             // "IXLAZA_WMSAPI_PIPE_2" in session 2.
             string sessionString = System.Diagnostics.Process.GetCurrentProcess().SessionId.ToString();
-            // Reads and rewrites the static PipeName, so every new Pipe appends another suffix; a
-            // second instance in one process gets "..._2_2".
-            PipeName = string.Format("{0}_{1}", PipeName, sessionString);
+            // Built from the base name each time, so a second instance in one process gets the
+            // same name.
+            PipeName = string.Format("{0}_{1}", BasePipeName, sessionString);
 
             this.OutstandingCommands = new Dictionary<uint, OutstandingCommand>();
             this.PipeLock = new object();
@@ -209,7 +209,8 @@ namespace IxlaZa.Wms.Teacher.CommandBus
         /// <summary>
         /// Named pipe name.  Hard coded.
         /// </summary>
-        private static string PipeName = "IXLAZA_WMSAPI_PIPE";
+        private const string BasePipeName = "IXLAZA_WMSAPI_PIPE";
+        private static string PipeName = BasePipeName;
 
         /// <summary>
         /// Connect to the Named Pipe
@@ -235,7 +236,7 @@ namespace IxlaZa.Wms.Teacher.CommandBus
                 // uses id 0; commands still pending from the last connection (aborted by its
                 // disconnect) would hold those ids, so they go.
                 CommandCounter = 0;
-                OutstandingCommands.Clear();
+                lock (OutstandingCommands) OutstandingCommands.Clear();
 
                 this.PipeClient.Connect(timeout);
 
@@ -255,7 +256,7 @@ namespace IxlaZa.Wms.Teacher.CommandBus
                     OutstandingCommand oc = Write((uint)CommandBusCommand.Synchronize, syncBuff, BitConverter.GetBytes(MagicSynchronizeValue).Length, timeout);
                     // The server must echo 0xEBEBEBEB; any other value means the two ends disagree
                     // on framing.
-                    if ((uint)oc.ReturnValue != MagicSynchronizeValue)
+                    if ((uint)(oc.ReturnValue ?? 0xFFFFFFFF) != MagicSynchronizeValue)
                     {
                         Disconnect();
                         throw new SynchronizationException();
@@ -304,10 +305,16 @@ namespace IxlaZa.Wms.Teacher.CommandBus
                 KeepAliveTimer.Enabled = false;
                 // Aborting every pending command wakes its waiter with WaitResult.Aborted at once,
                 // instead of leaving it until timeout.
-                this.PipeClient.Close();
-                foreach (OutstandingCommand oc in this.OutstandingCommands.Values)
+                if (this.PipeClient != null)
                 {
-                    oc.AbortedEvent.Set();
+                    this.PipeClient.Close();
+                }
+                lock (OutstandingCommands)
+                {
+                    foreach (OutstandingCommand oc in this.OutstandingCommands.Values)
+                    {
+                        oc.AbortedEvent.Set();
+                    }
                 }
             }
             finally
@@ -431,9 +438,12 @@ namespace IxlaZa.Wms.Teacher.CommandBus
                     }
                     finally
                     {
-                        // Re-armed even on the early return and on exceptions, so keep-alives
-                        // continue after a failed write.
-                        KeepAliveTimer.Enabled = true;
+                        // Re-armed only while connected, so a failed write or a closed pipe ends
+                        // the keep-alives until Connect runs again.
+                        if (IsConnected)
+                        {
+                            KeepAliveTimer.Enabled = true;
+                        }
                     }
                 }
                 finally
@@ -480,7 +490,7 @@ namespace IxlaZa.Wms.Teacher.CommandBus
                 // the same lock, so it matches the sequence number WriteAsync writes and a fast
                 // reply finds it.
                 oc = new OutstandingCommand(this.CommandCounter);
-                this.OutstandingCommands.Add(oc.Id, oc);
+                lock (OutstandingCommands) this.OutstandingCommands.Add(oc.Id, oc);
                 WriteAsync(command, payload, payloadLength);
             }
             finally
@@ -521,11 +531,13 @@ namespace IxlaZa.Wms.Teacher.CommandBus
         [CLSCompliant(false)]
         public virtual void CompleteCommand(UInt32 id, object returnValue)
         {
-            // Called from the reader thread without PipeLock, while Write may be adding entries to
-            // OutstandingCommands concurrently.
+            // Called from the reader thread without PipeLock (Connect holds it while it waits for
+            // the sync reply), so the table is locked on its own against Write's adds.
             KeepAliveTimer.Enabled = false;
+            bool gotLock = false;
             try
             {
+                Monitor.Enter(OutstandingCommands, ref gotLock);
                 OutstandingCommand oc = null;
                 foreach (OutstandingCommand t in OutstandingCommands.Values)
                 {
@@ -546,7 +558,14 @@ namespace IxlaZa.Wms.Teacher.CommandBus
             }
             finally
             {
-                KeepAliveTimer.Enabled = true;
+                if (gotLock)
+                {
+                    Monitor.Exit(OutstandingCommands);
+                }
+                if (IsConnected)
+                {
+                    KeepAliveTimer.Enabled = true;
+                }
             }
         }
 
@@ -568,6 +587,8 @@ namespace IxlaZa.Wms.Teacher.CommandBus
             {
                 this.PipeClient.Dispose();
             }
+            KeepAliveTimer.Dispose();
+            KeepAliveMutex.Dispose();
             GC.SuppressFinalize(this);
         }
 
@@ -629,10 +650,10 @@ namespace IxlaZa.Wms.Teacher.CommandBus
         {
             byte[] buffer = new byte[4];
             Buffer.BlockCopy(BitConverter.GetBytes(command), 0, buffer, 0, 4);
-            OutstandingCommand oc = Write((uint)CommandBusCommand.SendCommand, buffer, buffer.Length, this.Timeout);
+            OutstandingCommand oc = Write((uint)CommandBusCommand.SendCommand, buffer, buffer.Length, timeout);
             if (oc != null)
             {
-                return (uint)oc.ReturnValue;
+                return (uint)(oc.ReturnValue ?? 0xFFFFFFFF);
             }
             else
             {
@@ -668,10 +689,10 @@ namespace IxlaZa.Wms.Teacher.CommandBus
             Buffer.BlockCopy(BitConverter.GetBytes(message), 0, buffer, 0, 4);
             Buffer.BlockCopy(BitConverter.GetBytes(wparam), 0, buffer, 4, 4);
             Buffer.BlockCopy(BitConverter.GetBytes(lparam), 0, buffer, 8, 4);
-            OutstandingCommand oc = Write((uint)CommandBusCommand.SendMessage, buffer, buffer.Length, this.Timeout);
-            // Returns through a cast of ReturnValue, so a Timeout or Abort ends in an exception or
-            // a null cast, not a sentinel value.
-            return (uint)oc.ReturnValue;
+            OutstandingCommand oc = Write((uint)CommandBusCommand.SendMessage, buffer, buffer.Length, timeout);
+            // A Timeout, or an Abort while connected, ends in an exception; an Abort after the
+            // link is lost leaves no value, and 0xFFFFFFFF is returned.
+            return (uint)(oc.ReturnValue ?? 0xFFFFFFFF);
         }
 
         /// <summary>
@@ -713,9 +734,9 @@ namespace IxlaZa.Wms.Teacher.CommandBus
 
         public void SelectItems(IList<Student> students)
         {
-            // Sized for MaxStudents; more students than that overflow the buffer and BlockCopy
-            // throws.
-            byte[] buffer = new byte[MaxStudents * 8 + 4];
+            // Sized for MaxStudents and both counts; more students than that overflow the buffer
+            // and BlockCopy throws.
+            byte[] buffer = new byte[MaxStudents * 8 + 8];
             int length = 0;
             // The count is written here and again by WriteTargetList, so the payload carries it
             // twice.
@@ -738,15 +759,15 @@ namespace IxlaZa.Wms.Teacher.CommandBus
         {
             // Layout is command, count, then the target list written by WriteTargetList (which
             // repeats the count). The extra 4 bytes beyond SelectItems make room for the command.
-            byte[] buffer = new byte[MaxStudents * 8 + 8];
+            byte[] buffer = new byte[MaxStudents * 8 + 12];
             Buffer.BlockCopy(BitConverter.GetBytes(command), 0, buffer, 0, 4);
             int length = 4;
             Buffer.BlockCopy(BitConverter.GetBytes(students.Count), 0, buffer, length, 4);
             length += 4;
             length += WriteTargetList(students, buffer, length);
 
-            OutstandingCommand oc = Write((uint)CommandBusCommand.SendCommand, buffer, length, this.Timeout);
-            return (uint)oc.ReturnValue;
+            OutstandingCommand oc = Write((uint)CommandBusCommand.SendCommand, buffer, length, timeout);
+            return (uint)(oc.ReturnValue ?? 0xFFFFFFFF);
         }
 
         /// <summary>
@@ -757,7 +778,7 @@ namespace IxlaZa.Wms.Teacher.CommandBus
         [CLSCompliant(false)]
         public void SelectAndSendCommandAsync(IList<Student> students, UInt32 command)
         {
-            byte[] buffer = new byte[MaxStudents * 8 + 8];
+            byte[] buffer = new byte[MaxStudents * 8 + 12];
             Buffer.BlockCopy(BitConverter.GetBytes(command), 0, buffer, 0, 4);
             int length = 4;
             Buffer.BlockCopy(BitConverter.GetBytes(students.Count), 0, buffer, length, 4);
@@ -775,8 +796,8 @@ namespace IxlaZa.Wms.Teacher.CommandBus
         [CLSCompliant(false)]
         public UInt32 StartRemoteAssistance(int timeout)
         {
-            OutstandingCommand oc = Write((uint)CommandBusCommand.StartRemoteAssistance, null, 0, this.Timeout);
-            return (uint)oc.ReturnValue;
+            OutstandingCommand oc = Write((uint)CommandBusCommand.StartRemoteAssistance, null, 0, timeout);
+            return (uint)(oc.ReturnValue ?? 0xFFFFFFFF);
         }
 
         /// <summary>
@@ -799,8 +820,8 @@ namespace IxlaZa.Wms.Teacher.CommandBus
         [CLSCompliant(false)]
         public UInt32 StartShowStudentToStudents(int timeout)
         {
-            OutstandingCommand oc = Write((uint)CommandBusCommand.StartShowStudentToStudents, null, 0, this.Timeout);
-            return (uint)oc.ReturnValue;
+            OutstandingCommand oc = Write((uint)CommandBusCommand.StartShowStudentToStudents, null, 0, timeout);
+            return (uint)(oc.ReturnValue ?? 0xFFFFFFFF);
         }
 
         /// <summary>

@@ -346,11 +346,12 @@ namespace  IxlaZa.Wms.Teacher.CommandBus
         protected void HandleUpdateConsoleStatus(ResponseReceivedEventArgs args)
         {
             UpdateConsoleStatusResponseEventArgs ucsrea = new UpdateConsoleStatusResponseEventArgs();
-            // Values other than 24 are only logged; the flags below are still read and finalized.
+            // The frame holds the header and four flag words, 28 bytes; other lengths are only
+            // logged, and the flags below are still read and finalized.
             uint consoleStatus = BitConverter.ToUInt32(args.Payload, 8);
             switch (consoleStatus)
             {
-                case 24:
+                case 28:
                     break;
                 default:
                     // During shutdown an unexpected value drops the whole update without
