@@ -90,8 +90,12 @@ namespace IxlaZa.Wms.Plugin
     {
       Action action = (delegate()
         {
-          // SetFont runs again after every connect, when the menus and toolbar are set up again.
-          CustomFont = new System.Drawing.Font("Segoe UI", 9);
+          // SetFont runs again after every connect, when the menus and toolbar are set up again;
+          // the font is made once and shared by them all.
+          if (CustomFont == null)
+          {
+            CustomFont = new System.Drawing.Font("Segoe UI", 9);
+          }
 
           this.Font = CustomFont;
           StudentView.Font = CustomFont;
@@ -850,6 +854,10 @@ namespace IxlaZa.Wms.Plugin
         components.Dispose();
       }
       base.Dispose(disposing);
+      if (disposing && (CustomFont != null))
+      {
+        CustomFont.Dispose();
+      }
     }
 
     #endregion

@@ -197,9 +197,6 @@ namespace IxlaZa.Wms.Tests
         {
             Click(MenuItem("Thumbnails Small"));
             Until(() => UiThread.Get(() => Tab.StudentView.View == View.LargeIcon && Tab.StudentView.LargeImageList.ImageSize == new Size(64, 63)), "small thumbnails");
-            Click(MenuItem("Thumbnails Extra Large"));
-            Until(() => UiThread.Get(() => Tab.StudentView.LargeImageList.ImageSize == new Size(256, 207)), "extra large thumbnails");
-            Assert.Equal(4, UiThread.Get(() => Tab.StudentView.LargeImageList.Images.Count));
             Click(MenuItem("View Details"));
             Until(() => UiThread.Get(() => Tab.StudentView.View == View.Details), "details");
 
@@ -207,6 +204,17 @@ namespace IxlaZa.Wms.Tests
             Until(() => UiThread.Get(() => Tab.RemoteDisplayWindow.Visible && !Tab.StudentView.Visible), "the screen feed");
             Click(MenuItem("Screen Feed"));
             Until(() => UiThread.Get(() => !Tab.RemoteDisplayWindow.Visible && Tab.StudentView.Visible), "the list again");
+
+            // A thumbnail size chosen from the screen feed closes the feed first.
+            Click(MenuItem("Screen Feed"));
+            Until(() => UiThread.Get(() => Tab.RemoteDisplayWindow.Visible), "the screen feed again");
+            Click(MenuItem("Thumbnails Extra Large"));
+            Until(() => UiThread.Get(() => Tab.StudentView.LargeImageList.ImageSize == new Size(256, 207)), "extra large thumbnails");
+            Assert.Equal(4, UiThread.Get(() => Tab.StudentView.LargeImageList.Images.Count));
+            Until(() => UiThread.Get(() => !Tab.RemoteDisplayWindow.Visible && Tab.StudentView.Visible), "the thumbnails shown");
+            Assert.False(Console.Singleton.IsMenuItemChecked(WmsApiCommand.ViewRemoteDisplayWindow));
+            Click(MenuItem("View Details"));
+            Until(() => UiThread.Get(() => Tab.StudentView.View == View.Details), "details again");
         }
 
         [Fact]

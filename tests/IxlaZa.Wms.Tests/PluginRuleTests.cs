@@ -47,6 +47,11 @@ namespace IxlaZa.Wms.Tests
             Assert.Equal(-1, down.Compare(iPhone, pc));
             Assert.Equal(0, up.Compare(pc, Item("Eve", Program.Normal)));
 
+            // Macs come first, then PCs, then iPhones, each way round and in both directions.
+            ListViewItem mac = Item("Fay", 0x20000 | Program.Normal);
+            Assert.Equal(new[] { -1, 1, -1, 1 }, new[] { up.Compare(mac, pc), up.Compare(pc, mac), up.Compare(mac, iPhone), up.Compare(iPhone, mac) });
+            Assert.Equal(new[] { 1, -1, 1, -1 }, new[] { down.Compare(mac, pc), down.Compare(pc, mac), down.Compare(mac, iPhone), down.Compare(iPhone, mac) });
+
             Assert.True(new ListViewItemComparer(1, SortOrder.Ascending).Compare(pc, blanked) < 0);
             Assert.True(new ListViewItemComparer(1, SortOrder.Descending).Compare(pc, blanked) > 0);
         }

@@ -135,6 +135,31 @@ namespace IxlaZa.Wms.Tests
         }
 
         /// <summary>
+        /// Whether the stand-in that a launcher ran still runs: it serves the pipe until it has
+        /// ended, a little after its launcher.
+        /// </summary>
+        static bool StandInRunning()
+        {
+            foreach (string folder in Directory.GetDirectories("/proc"))
+            {
+                try
+                {
+                    if (File.ReadAllText(Path.Combine(folder, "cmdline")).Contains("WmsTeacherStandIn.exe"))
+                    {
+                        return true;
+                    }
+                }
+                catch (IOException)
+                {
+                }
+                catch (UnauthorizedAccessException)
+                {
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
         /// Ends every teacher program (stand-in) running here.
         /// </summary>
         public static void Stop()
@@ -150,7 +175,7 @@ namespace IxlaZa.Wms.Tests
                 {
                 }
             }
-            Until(() => !Console.WmsTeacherLoaded, "the teacher program to end");
+            Until(() => !Console.WmsTeacherLoaded && !StandInRunning(), "the teacher program to end");
         }
     }
 

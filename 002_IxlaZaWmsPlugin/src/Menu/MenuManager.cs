@@ -178,10 +178,12 @@ namespace IxlaZa.Wms.Plugin.Menu
         /// </summary>
         public void Uninitialize()
         {
-            // The tracked list is cleared under the lock so a concurrent add does not see it half
-            // emptied; the id index is kept.
+            // The tracked list and the id index are cleared under the lock so a concurrent add does
+            // not see them half emptied, and menu updates no longer reach the items torn down.
+            Console.Singleton.CommandPipe.ResponseManager.UpdateMenus -= new UpdateMenusResponseEventHandler(ResponseManager_OnUpdateMenusResponse);
             RefreshLock.WaitOne();
             ToolStripItems.Clear();
+            TasksByIdentifier.Clear();
             RefreshLock.ReleaseMutex();
 
             ToolbarMenu.Uninitialize();
@@ -432,7 +434,7 @@ namespace IxlaZa.Wms.Plugin.Menu
                         }
                         else
                         {
-                            enabled = false;
+                            enabled = true;
                         }
                         MainTabControl.ExecuteOnMainThread(() =>
                         {

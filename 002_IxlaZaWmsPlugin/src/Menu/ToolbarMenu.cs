@@ -308,6 +308,14 @@ namespace IxlaZa.Wms.Plugin.Menu
             {
                 ToolbarMenu.AssistMenu.Dispose();
             }
+            if (ToolbarMenu.ViewMenu != null)
+            {
+                ToolbarMenu.ViewMenu.Dispose();
+            }
+            if (ToolbarMenu.ControlMenu != null)
+            {
+                ToolbarMenu.ControlMenu.Dispose();
+            }
             if (ToolbarMenu.ClassListMenu != null)
             {
                 ToolbarMenu.ClassListMenu.Dispose();
@@ -323,6 +331,8 @@ namespace IxlaZa.Wms.Plugin.Menu
             ToolbarMenu.FileXferMenu = null;
             ToolbarMenu.BlankScreenMenu = null;
             ToolbarMenu.AssistMenu = null;
+            ToolbarMenu.ViewMenu = null;
+            ToolbarMenu.ControlMenu = null;
             ToolbarMenu.ClassListMenu = null;
         }
         /// <summary>
@@ -334,8 +344,13 @@ namespace IxlaZa.Wms.Plugin.Menu
         {
             Assembly assembly = Assembly.GetAssembly(typeof(ToolbarMenu));
             System.IO.Stream manifestResourceStream = assembly.GetManifestResourceStream(name);
-            Bitmap result = new Bitmap(manifestResourceStream);
-            // The stream is released as soon as the Bitmap has been constructed from it.
+            Bitmap result;
+            // GDI+ needs a Bitmap's stream open for the Bitmap's lifetime, so a copy is kept and
+            // the stream is released with the Bitmap it was read into.
+            using (Bitmap loaded = new Bitmap(manifestResourceStream))
+            {
+                result = new Bitmap(loaded);
+            }
             manifestResourceStream.Dispose();
             return result;
         }

@@ -129,13 +129,15 @@ namespace IxlaZa.Wms.Plugin.PluginTask
 			Height = 207;
 		}
 
-		/// <summary>
-		/// Unlike the smaller sizes, this does not close the remote display first.
-		/// </summary>
 		public override void Execute(object parameter)
 		{
 			MainTabControl.Singleton.ShowWaitCursor(true);
 			ListView view = MainTabControl.Singleton.StudentView;
+			bool has_remote_view = Console.Singleton.IsMenuItemChecked(WmsApiCommand.ViewRemoteDisplayWindow);
+			if (has_remote_view)
+			{
+				TaskManager.Singleton.GetTask(typeof(ChangeToScreenFeedViewTask)).Execute(null);
+			}
 			view.OnViewChanging();
 			Action act = () =>
 			{

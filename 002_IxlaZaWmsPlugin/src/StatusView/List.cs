@@ -39,6 +39,16 @@ namespace IxlaZa.Wms.Plugin.StatusView
             }
 		}
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && !this.DesignMode)
+            {
+                // The console outlives this list, so the list lets go of its messages.
+                Console.Singleton.CommandPipe.ResponseManager.AddStatusMessage -= ResponseManager_OnAddStatusMessage;
+            }
+            base.Dispose(disposing);
+        }
+
         void List_Resize(object sender, EventArgs e)
         {
             if (Columns.Count != 0)

@@ -76,8 +76,13 @@ namespace IxlaZa.Wms.Plugin.StudentListView
 					retval = -1;
 				}
 			}
-			// Mac versus Mac, PC or iPhone returns at once, so the blanked, normal and descending
-			// steps are skipped for these pairs.
+			else if (yChild.IsMac)
+			{
+				// put PC students after mac students
+				retval = 1;
+			}
+			// Mac versus Mac returns at once, so the blanked and normal steps are skipped for that
+			// pair.
 			if (xChild.IsMac)
 			{
 				if (yChild.IsMac)
@@ -87,12 +92,12 @@ namespace IxlaZa.Wms.Plugin.StudentListView
 				// put PC students after mac students
 				if (yChild.IsPC)
 				{
-					return -1;
+					retval = -1;
 				}
 				// put iPhone students after mac students
 				if (yChild.IsIPhone)
 				{
-					return 1;
+					retval = -1;
 				}
 			}
 
