@@ -223,11 +223,13 @@ namespace IxlaZa.Wms.Tests
             Click(MenuItem("Status Window"));
             Until(() => UiThread.Get(() => Tab.StatusView.Visible && Tab.StatusView.Columns.Count == 1 && Tab.StatusView.Columns[0].Text == "Status Messages"), "the status window");
             Assert.Contains("Teacher program ready: 4 students in class", UiThread.Get(() => Tab.StatusView.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray()));
+            Until(() => Console.Singleton.IsMenuItemChecked(WmsApiCommand.IdmViewStatusWindow), "the status window item checked");
             Click(MenuItem("Status Window"));
             Until(() => UiThread.Get(() => !Tab.StatusView.Visible), "the status window closed");
 
             Click(MenuItem("Enrollment Messages Window"));
             Until(() => UiThread.Get(() => Tab.StatusView.Visible && Tab.StatusView.Columns[0].Text == "Enrollment Messages"), "the enrollment window");
+            Until(() => Console.Singleton.IsMenuItemChecked(WmsApiCommand.IdmShowEnrollmentMessages2), "the enrollment item checked");
             Click(MenuItem("Enrollment Messages Window"));
             Until(() => UiThread.Get(() => !Tab.StatusView.Visible), "the enrollment window closed");
         }

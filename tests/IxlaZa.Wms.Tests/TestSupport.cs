@@ -113,8 +113,10 @@ namespace IxlaZa.Wms.Tests
                         Console.Singleton.ConnectCommandPipe();
                         break;
                     }
-                    catch (TimeoutException)
+                    catch (Exception e) when (e is TimeoutException || e is SynchronizationException)
                     {
+                        // A connect while the teacher program is still letting the last client go
+                        // can be dropped before the sync; it is tried again.
                         Assert.True(attempt < 3, "the teacher program does not answer");
                     }
                 }

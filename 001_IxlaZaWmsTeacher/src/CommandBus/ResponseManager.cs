@@ -584,6 +584,12 @@ namespace  IxlaZa.Wms.Teacher.CommandBus
                             return;
                         }
                     }
+                    // A pipe closed before a whole header came in ends the thread; the buffer
+                    // still holds the last message, which must not be handled again.
+                    if (readInHeader < responseHeaderSize)
+                    {
+                        return;
+                    }
                     // The length at offset 8 covers the whole message including the 12-byte
                     // header.
                     uint responseLength = BitConverter.ToUInt32(buffer, 8);
@@ -620,6 +626,11 @@ namespace  IxlaZa.Wms.Teacher.CommandBus
                         {
                             return;
                         }
+                    }
+                    // Likewise a message cut short.
+                    if (readInHeader < (int)responseLength)
+                    {
+                        return;
                     }
 
                     ResponseReceivedEventArgs responseReceivedEventArgs = new ResponseReceivedEventArgs();

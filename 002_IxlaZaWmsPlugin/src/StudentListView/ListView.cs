@@ -67,6 +67,20 @@ namespace IxlaZa.Wms.Plugin.StudentListView
             }
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && following)
+            {
+                // The console outlives this list, so the list lets go of the teacher's events.
+                ResponseManager responses = Console.Singleton.CommandPipe.ResponseManager;
+                responses.StudentListChanged -= ResponseManager_OnStudentListChanged;
+                responses.SelectStudents -= ResponseManager_OnSelectStudents;
+                Console.Singleton.Disconnected -= Console_Disconnected;
+                following = false;
+            }
+            base.Dispose(disposing);
+        }
+
         void ResponseManager_OnStudentListChanged(object sender, StudentListChangedEventArgs e)
         {
             if (e.Change == StudentListChange.Added)
