@@ -244,7 +244,7 @@ namespace IxlaZa.Wms.Plugin
       // All tooltip texts come from one string table entry split on '|'. The indices below are
       // positions in that entry, not toolbar order. The entry needs at least 31 parts because
       // index 30 is read.
-      string[] toolTips = Console.Singleton.GetString(StringTableKey.MainTabControlButtonToolTips).Split(new char[] { '|' });
+      string[] toolTips = Console.Singleton.GetString(StringTableKey.ToolbarButtonStrings).Split(new char[] { '|' });
 
       btnShowTeacherScreen.Image = IxlaZa.Wms.Plugin.Menu.ToolbarMenu.ShowTeacherScreen;
       btnShowTeacherScreen.Text = toolTips[1];
@@ -472,7 +472,7 @@ namespace IxlaZa.Wms.Plugin
     {
       bool retry = true;
 
-      string retryMessage = string.Format(Console.Singleton.GetString(StringTableKey.MainTabControlConnectFailure), Console.ProductName);
+      string retryMessage = string.Format(Console.Singleton.GetString(StringTableKey.TextReconnectCommandPipe), Console.ProductName);
       string retryTitle = Console.ProductName;
 
       // attempt to load the WmsTeacher.dll, retry if we can't load it
@@ -648,18 +648,18 @@ namespace IxlaZa.Wms.Plugin
       {
         switch ((ConsoleState)Console.Singleton.State)
         {
-          case ConsoleState.Main:
-            // Entering Main minimizes the dashboard only when coming from a state other than Main
-            // or IncomingVoice. Returning from IncomingVoice leaves the dashboard as it is.
-            if ((PreviousConsoleState != ConsoleState.Main) && (PreviousConsoleState != ConsoleState.IncomingVoice))
+          case ConsoleState.Active:
+            // Entering Active minimizes the dashboard only when coming from a state other than
+            // Active or IncomingVoice. Returning from IncomingVoice leaves the dashboard as it is.
+            if ((PreviousConsoleState != ConsoleState.Active) && (PreviousConsoleState != ConsoleState.IncomingVoice))
             {
               TaskManager.Singleton.GetTask(typeof(MinimizeDashboardTask)).Execute(null);
             }
             Singleton.ShowRemoteDisplayWindow(false);
             break;
           case ConsoleState.PreDashboard:
-            // The dashboard is shown again only on a step from Main to PreDashboard.
-            if (PreviousConsoleState == ConsoleState.Main)
+            // The dashboard is shown again only on a step from Active to PreDashboard.
+            if (PreviousConsoleState == ConsoleState.Active)
             {
               TaskManager.Singleton.GetTask(typeof(ShowDashboardTask)).Execute(null);
             }
@@ -668,10 +668,10 @@ namespace IxlaZa.Wms.Plugin
 
           // Cobrowse states
           case ConsoleState.CobrowseInitiation:
-          case ConsoleState.CobrowseMaster:
+          case ConsoleState.CoBrowse:
             Singleton.ShowRemoteDisplayWindow(false);
             break;
-          case ConsoleState.ViewingStudentScreen:
+          case ConsoleState.Peeking:
           case ConsoleState.WatchSessionView:
           case ConsoleState.CobrowseClient:
           case ConsoleState.WatchSessionViewPaused:

@@ -46,8 +46,7 @@ namespace IxlaZa.Wms.Teacher
     }
     /// <summary>
     /// Holds one mode at a time, not flags: values run in sequence from 0 to 20, so compare with
-    /// ==. Main, ViewingStudentScreen and CobrowseMaster are other names of Active, Peeking and
-    /// CoBrowse. Unknown (0) is also what an unset field holds.
+    /// ==. Unknown (0) is also what an unset field holds.
     /// </summary>
     [CLSCompliant(false)]
     public enum ConsoleState : UInt32
@@ -73,10 +72,6 @@ namespace IxlaZa.Wms.Teacher
         WatchSessionView = 18,
         WatchSessionViewPaused = 19,
         EnrollmentMessages = 20,
-
-        Main = Active,
-        ViewingStudentScreen = Peeking,
-        CobrowseMaster = CoBrowse,
     }
     /// <summary>
     /// Unknown is 0 so a field that has not been set reads as Unknown and not as either mode.
@@ -233,7 +228,7 @@ namespace IxlaZa.Wms.Teacher
         MenuEnableTeacherMicBroadcast = 33112,
 
         /// <summary>
-        /// These keys sit far below the resource ids above and take the values 10 to 23 in order. A
+        /// These keys sit far below the resource ids above and take the values 10 to 24 in order. A
         /// new key must not reuse any number already listed in this enum.
         /// </summary>
         PopupHelp = 10,
@@ -248,29 +243,9 @@ namespace IxlaZa.Wms.Teacher
         TitleReconnectCommandPipe = 19,
         ToolbarButtonStrings = 20,
 
-        MenuSeperator = 21,
+        MenuSeparator = 21,
         AboutVersion = 22,
         Demo = 23,
         Menu_ClassList = 24,
-
-        /// <summary>
-        /// Other names the classroom tab reads these strings under.
-        /// </summary>
-        Menu_Demonstrate = PopupDemonstrate,
-        Menu_Monitor = PopupMonitor,
-        Menu_Restrict = PopupRestrict,
-        Menu_Administrate = PopupAdminister,
-        Menu_View = PopupView,
-        Menu_Help = PopupHelp,
-        Menu_SwitchView = PopupThumbnails,
-        Menu_GetProductSupport = PopupIxlaZaOnTheWeb,
-        SeparatorMenu = MenuSeperator,
-        TOOLSEP = MenuSeperator,
-        MenuSeparator = MenuSeperator,
-        MainTabControlButtonToolTips = ToolbarButtonStrings,
-        MainTabControlConnectFailure = TextReconnectCommandPipe,
-        Labels_TellAFriend = MenuHelpTellAFriend,
-        StatusViewTitle = Status,
-        EnrollmentViewTitle = EnrollmentStatus,
     }
 }

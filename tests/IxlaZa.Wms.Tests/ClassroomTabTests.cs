@@ -212,7 +212,7 @@ namespace IxlaZa.Wms.Tests
             Until(() => UiThread.Get(() => Tab.StudentView.LargeImageList.ImageSize == new Size(256, 207)), "extra large thumbnails");
             Assert.Equal(4, UiThread.Get(() => Tab.StudentView.LargeImageList.Images.Count));
             Until(() => UiThread.Get(() => !Tab.RemoteDisplayWindow.Visible && Tab.StudentView.Visible), "the thumbnails shown");
-            Assert.False(Console.Singleton.IsMenuItemChecked(WmsApiCommand.ViewRemoteDisplayWindow));
+            Assert.False(Console.Singleton.IsMenuItemChecked(WmsApiCommand.IdmViewScreenFeed));
             Click(MenuItem("View Details"));
             Until(() => UiThread.Get(() => Tab.StudentView.View == View.Details), "details again");
         }
@@ -242,7 +242,7 @@ namespace IxlaZa.Wms.Tests
             Until(() => UiThread.Get(() => Tab.RemoteDisplayWindow.Visible && !Tab.StudentView.Visible), "the remote display");
             Click(MenuItem("Stop Viewing Student Screen"));
             Until(() => UiThread.Get(() => !Tab.RemoteDisplayWindow.Visible && Tab.StudentView.Visible), "the list again");
-            Assert.Equal(ConsoleState.Main, Console.Singleton.State);
+            Assert.Equal(ConsoleState.Active, Console.Singleton.State);
         }
 
         [Fact]

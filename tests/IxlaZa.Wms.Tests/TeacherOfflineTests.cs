@@ -32,8 +32,8 @@ namespace IxlaZa.Wms.Tests
         {
             Assert.False(Pipe.IsConnected);
             Assert.Equal("Demonstrate", Console.Singleton.GetString(StringTableKey.PopupDemonstrate));
-            Assert.Equal("-", Console.Singleton.GetString(StringTableKey.SeparatorMenu));
-            Assert.Equal(31, Console.Singleton.GetString(StringTableKey.MainTabControlButtonToolTips).Split('|').Length);
+            Assert.Equal("-", Console.Singleton.GetString(StringTableKey.MenuSeparator));
+            Assert.Equal(31, Console.Singleton.GetString(StringTableKey.ToolbarButtonStrings).Split('|').Length);
             Assert.Equal("<Missing>", Console.Singleton.GetString(StringTableKey.ColumnVersion));
         }
 
@@ -164,7 +164,7 @@ namespace IxlaZa.Wms.Tests
             try
             {
                 Manager.OnUpdateConsole(new UpdateConsoleStatusResponseEventArgs { TeacherState = (uint)ConsoleState.Peeking, RefreshingStudentList = true, SelectionChanged = true, MachineNamesUnique = false });
-                Assert.Equal(ConsoleState.ViewingStudentScreen, Console.Singleton.State);
+                Assert.Equal(ConsoleState.Peeking, Console.Singleton.State);
                 Assert.True(Console.Singleton.IsRefreshingStudentList);
                 Assert.Contains("State", changed);
                 Assert.Contains("HasSelectedChanged", changed);
@@ -172,13 +172,13 @@ namespace IxlaZa.Wms.Tests
                 // With machine names not unique, only address and port match a student.
                 Feed(Frames.Student(0x0300007f, 5003, "Cy", 1));
                 Assert.Null(Console.Singleton.FindStudentByAddressAndPort(0x0300007f, 6000, "pc-Cy"));
-                Manager.OnUpdateConsole(new UpdateConsoleStatusResponseEventArgs { TeacherState = (uint)ConsoleState.Main, MachineNamesUnique = true });
+                Manager.OnUpdateConsole(new UpdateConsoleStatusResponseEventArgs { TeacherState = (uint)ConsoleState.Active, MachineNamesUnique = true });
                 Student cy = Console.Singleton.FindStudentByAddressAndPort(0x0300007f, 6000, "pc-Cy");
                 Assert.Equal("Cy", cy.StudentName);
                 Console.Singleton.RemoveStudent(cy);
 
                 Assert.Throws<InvalidCastException>(() => Manager.OnUpdateConsole(new UpdateConsoleStatusResponseEventArgs { TeacherState = 99, RefreshingStudentList = true }));
-                Assert.Equal(ConsoleState.Main, Console.Singleton.State);
+                Assert.Equal(ConsoleState.Active, Console.Singleton.State);
                 Assert.False(Console.Singleton.IsRefreshingStudentList);
             }
             finally

@@ -262,9 +262,9 @@ namespace IxlaZa.Wms.Tests
             {
                 TeacherProgram.Connect();
                 new ViewStudentScreenTask().Execute(new List<Student> { TeacherProgram.Named("Ann Lee") });
-                TeacherProgram.Until(() => Console.Singleton.State == ConsoleState.ViewingStudentScreen, "viewing a student");
+                TeacherProgram.Until(() => Console.Singleton.State == ConsoleState.Peeking, "viewing a student");
                 new StopViewingStudentScreenTask().Execute(null);
-                TeacherProgram.Until(() => Console.Singleton.State == ConsoleState.Main, "back to the main state");
+                TeacherProgram.Until(() => Console.Singleton.State == ConsoleState.Active, "back to the main state");
 
                 new RefreshViewTask().Execute(null);
                 TeacherProgram.Until(() => { lock (changed) return changed.Count(p => p == "IsRefreshingStudentList") >= 2; }, "the refresh to start and end");

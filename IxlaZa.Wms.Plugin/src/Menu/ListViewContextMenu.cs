@@ -62,41 +62,41 @@ namespace IxlaZa.Wms.Plugin.Menu
 
             MenuManager.AddMenuItemFromType(menu.Items, typeof(ShowTeacherScreenDefaultTask));
             MenuManager.AddMenuItemFromType(menu.Items, typeof(StopShowingTeacherScreenTask));
-            // Adding the separator key's string makes a plain text item, not a ToolStripSeparator;
-            // it has no Tag, so it gets no click handler.
-            menu.Items.Add(Console.Singleton.GetString(StringTableKey.TOOLSEP));
+            // The separator key's string is "-", which Add turns into a ToolStripSeparator; it has
+            // no Tag, so it gets no click handler.
+            menu.Items.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
             MenuManager.AddMenuItemFromType(menu.Items, typeof(RemoteAssistanceTask));
-            menu.Items.Add(Console.Singleton.GetString(StringTableKey.TOOLSEP));
+            menu.Items.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
             MenuManager.AddMenuItemFromType(menu.Items, typeof(ShowStudentScreenToStudentsTask));
             MenuManager.AddMenuItemFromType(menu.Items, typeof(StopShowingStudentTask));
-            menu.Items.Add(Console.Singleton.GetString(StringTableKey.TOOLSEP));
+            menu.Items.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
             
             MenuManager.AddMenuItemFromType(menu.Items, typeof(BlankScreenTask));
             MenuManager.AddMenuItemFromType(menu.Items, typeof(UnblankScreenTask));
-            menu.Items.Add(Console.Singleton.GetString(StringTableKey.TOOLSEP));
+            menu.Items.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
             
             MenuManager.AddMenuItemFromType(menu.Items, typeof(BlockInternetTask));
             MenuManager.AddMenuItemFromType(menu.Items, typeof(UnblockInternetTask));
-            menu.Items.Add(Console.Singleton.GetString(StringTableKey.TOOLSEP));
+            menu.Items.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
 
             MenuManager.AddMenuItemFromType(menu.Items, typeof(LimitApplicationsTask));
             MenuManager.AddMenuItemFromType(menu.Items, typeof(RemoveApplicationLimitingTask));
-            menu.Items.Add(Console.Singleton.GetString(StringTableKey.TOOLSEP));
+            menu.Items.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
 
             MenuManager.AddMenuItemFromType(menu.Items, typeof(LimitPrintingTask));
             MenuManager.AddMenuItemFromType(menu.Items, typeof(RemovePrintLimitingTask));
-            menu.Items.Add(Console.Singleton.GetString(StringTableKey.TOOLSEP));
+            menu.Items.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
 
             MenuManager.AddMenuItemFromType(menu.Items, typeof(LimitUsbTask));
             MenuManager.AddMenuItemFromType(menu.Items, typeof(RemoveUsbLimitingTask));
-            menu.Items.Add(Console.Singleton.GetString(StringTableKey.TOOLSEP));
+            menu.Items.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
 
             MenuManager.AddMenuItemFromType(menu.Items, typeof(ChatTask));
             MenuManager.AddMenuItemFromType(menu.Items, typeof(SendStudentAMessageTask));
-            menu.Items.Add(Console.Singleton.GetString(StringTableKey.TOOLSEP));
+            menu.Items.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
 
             MenuManager.AddMenuItemFromType(menu.Items, typeof(ClearStudentQuestionTask));
-            menu.Items.Add(Console.Singleton.GetString(StringTableKey.TOOLSEP));
+            menu.Items.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
 
             MenuManager.AddMenuItemFromType(menu.Items, typeof(SendFilesToStudentTask));
             MenuManager.AddMenuItemFromType(menu.Items, typeof(CollectFilesFromStudentTask));
@@ -106,12 +106,12 @@ namespace IxlaZa.Wms.Plugin.Menu
             {
                 MenuManager.AddMenuItemFromType(menu.Items, typeof(OpenStudentHomeFolderTask));
             }
-            menu.Items.Add(Console.Singleton.GetString(StringTableKey.TOOLSEP));
+            menu.Items.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
 
             MenuManager.AddMenuItemFromType(menu.Items, typeof(StudentInternetHistoryTask));
             MenuManager.AddMenuItemFromType(menu.Items, typeof(StudentKeystrokeHistoryTask));
             MenuManager.AddMenuItemFromType(menu.Items, typeof(ShowStudentsRunningProgramsTask));
-            menu.Items.Add(Console.Singleton.GetString(StringTableKey.TOOLSEP));
+            menu.Items.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
 
             // The last entry has no separator after it, so the menu never ends with a divider.
             MenuManager.AddMenuItemFromType(menu.Items, typeof(StudentPropertiesTask));

@@ -127,7 +127,7 @@ namespace IxlaZa.Wms.Plugin.Menu
             // loaded strings.
             var demonstrateMenu = new ToolStripMenuItem
             {
-                Text = Console.Singleton.GetString(StringTableKey.Menu_Demonstrate)
+                Text = Console.Singleton.GetString(StringTableKey.PopupDemonstrate)
             };
 
             MenuManager.AddMenuItemFromType(demonstrateMenu.DropDownItems, typeof(ShowTeacherScreenFullScreenTask));
@@ -135,19 +135,19 @@ namespace IxlaZa.Wms.Plugin.Menu
             // ToolStripItemCollection.Add(string) creates a ToolStripSeparator only when the text
             // is "-". Any other value from the string table appears as an ordinary clickable item
             // with that text. The same holds for every separator added this way below.
-            demonstrateMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.SeparatorMenu));
+            demonstrateMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
 
             MenuManager.AddMenuItemFromType(demonstrateMenu.DropDownItems, typeof(StopShowingTeacherScreenTask));
-            demonstrateMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.SeparatorMenu));
+            demonstrateMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
 
             MenuManager.AddMenuItemFromType(demonstrateMenu.DropDownItems, typeof(DrawOnScreenTask));
-            demonstrateMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.SeparatorMenu));
+            demonstrateMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
 
             MenuManager.AddMenuItemFromType(demonstrateMenu.DropDownItems, typeof(ShowStudentScreenToStudentsTask));
-            demonstrateMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.SeparatorMenu));
+            demonstrateMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
 
             MenuManager.AddMenuItemFromType(demonstrateMenu.DropDownItems, typeof(StopShowingStudentTask));
-            demonstrateMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.SeparatorMenu));
+            demonstrateMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
 
             MenuManager.AddMenuItemFromType(demonstrateMenu.DropDownItems, typeof(ShowVideoFileTask));
 
@@ -155,16 +155,16 @@ namespace IxlaZa.Wms.Plugin.Menu
             // This task is also added to the Administer menu, so it can be reached from both
             // menus.
             MenuManager.AddMenuItemFromType(demonstrateMenu.DropDownItems, typeof(RunProgramOnStudentMachine2Task));
-            demonstrateMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.SeparatorMenu));
+            demonstrateMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
 
             MenuManager.AddMenuItemFromType(demonstrateMenu.DropDownItems, typeof(CoBrowseTask));
-            demonstrateMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.SeparatorMenu));
+            demonstrateMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
 
             MenuManager.AddMenuItemFromType(demonstrateMenu.DropDownItems, typeof(TakeTestTask));
             MenuManager.AddMenuItemFromType(demonstrateMenu.DropDownItems, typeof(CreateTestTask));
             MenuManager.AddMenuItemFromType(demonstrateMenu.DropDownItems, typeof(VoteTask));
 
-            demonstrateMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.SeparatorMenu));
+            demonstrateMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
             // A separator goes before this last item rather than after it, so the menu never ends
             // on a separator.
             MenuManager.AddMenuItemFromType(demonstrateMenu.DropDownItems, typeof(ClearStudentQuestionTask));
@@ -180,31 +180,31 @@ namespace IxlaZa.Wms.Plugin.Menu
         {
             var monitorMenu = new ToolStripMenuItem
             {
-                Text = Console.Singleton.GetString(StringTableKey.Menu_Monitor)
+                Text = Console.Singleton.GetString(StringTableKey.PopupMonitor)
             };
 
             // Items appear in the order of these calls, and separators split them into groups.
             MenuManager.AddMenuItemFromType(monitorMenu.DropDownItems, typeof(ViewStudentScreenTask));
             MenuManager.AddMenuItemFromType(monitorMenu.DropDownItems, typeof(RemoteAssistanceTask));
-            monitorMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.SeparatorMenu));
+            monitorMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
 
             MenuManager.AddMenuItemFromType(monitorMenu.DropDownItems, typeof(SendCtrlAltDelTask));
-            monitorMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.SeparatorMenu));
+            monitorMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
 
             MenuManager.AddMenuItemFromType(monitorMenu.DropDownItems, typeof(StopViewingStudentScreenTask));
-            monitorMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.SeparatorMenu));
+            monitorMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
 
             MenuManager.AddMenuItemFromType(monitorMenu.DropDownItems, typeof(CaptureStudentScreenTask));
-            monitorMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.SeparatorMenu));
+            monitorMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
 
             MenuManager.AddMenuItemFromType(monitorMenu.DropDownItems, typeof(StudentInternetHistoryTask));
             MenuManager.AddMenuItemFromType(monitorMenu.DropDownItems, typeof(StudentKeystrokeHistoryTask));
 
             MenuManager.AddMenuItemFromType(monitorMenu.DropDownItems, typeof(ShowStudentsRunningProgramsTask));
 
-            monitorMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.SeparatorMenu));
+            monitorMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
             MenuManager.AddMenuItemFromType(monitorMenu.DropDownItems, typeof(SendStudentAMessageTask));
-            monitorMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.SeparatorMenu));
+            monitorMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
 
             // No separator follows, so this is the final item of the Monitor menu.
             MenuManager.AddMenuItemFromType(monitorMenu.DropDownItems, typeof(ChooseRandomStudentTask));
@@ -220,35 +220,35 @@ namespace IxlaZa.Wms.Plugin.Menu
         {
             var restrictMenu = new ToolStripMenuItem
             {
-                Text = Console.Singleton.GetString(StringTableKey.Menu_Restrict)
+                Text = Console.Singleton.GetString(StringTableKey.PopupRestrict)
             };
 
             // Each restriction is listed next to the task that lifts it, with the configure task,
             // where one exists, last in its group.
             MenuManager.AddMenuItemFromType(restrictMenu.DropDownItems, typeof(BlankScreenTask));
             MenuManager.AddMenuItemFromType(restrictMenu.DropDownItems, typeof(UnblankScreenTask));
-            restrictMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.SeparatorMenu));
+            restrictMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
 
             MenuManager.AddMenuItemFromType(restrictMenu.DropDownItems, typeof(BlockInternetTask));
             MenuManager.AddMenuItemFromType(restrictMenu.DropDownItems, typeof(UnblockInternetTask));
             MenuManager.AddMenuItemFromType(restrictMenu.DropDownItems, typeof(ConfigureInternetBlockingTask));
-            restrictMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.SeparatorMenu));
+            restrictMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
 
             MenuManager.AddMenuItemFromType(restrictMenu.DropDownItems, typeof(LimitApplicationsTask));
             MenuManager.AddMenuItemFromType(restrictMenu.DropDownItems, typeof(RemoveApplicationLimitingTask));
             MenuManager.AddMenuItemFromType(restrictMenu.DropDownItems, typeof(ConfigureApplicationLimitingTask));
-            restrictMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.SeparatorMenu));
+            restrictMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
 
             MenuManager.AddMenuItemFromType(restrictMenu.DropDownItems, typeof(ClearDesktopTask));
-            restrictMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.SeparatorMenu));
+            restrictMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
 
             MenuManager.AddMenuItemFromType(restrictMenu.DropDownItems, typeof(LimitPrintingTask));
             MenuManager.AddMenuItemFromType(restrictMenu.DropDownItems, typeof(RemovePrintLimitingTask));
-            restrictMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.SeparatorMenu));
+            restrictMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
 
             MenuManager.AddMenuItemFromType(restrictMenu.DropDownItems, typeof(LimitUsbTask));
             MenuManager.AddMenuItemFromType(restrictMenu.DropDownItems, typeof(RemoveUsbLimitingTask));
-            restrictMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.SeparatorMenu));
+            restrictMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
 
             MenuManager.AddMenuItemFromType(restrictMenu.DropDownItems, typeof(MuteSpeakersTask));
             // The Restrict menu ends on the unmute item without a trailing separator.
@@ -264,7 +264,7 @@ namespace IxlaZa.Wms.Plugin.Menu
         {
             var administerMenu = new ToolStripMenuItem
             {
-                Text = Console.Singleton.GetString(StringTableKey.Menu_Administrate)
+                Text = Console.Singleton.GetString(StringTableKey.PopupAdminister)
             };
 
             // The class list submenu is filled completely before it is attached to the Administer
@@ -277,50 +277,50 @@ namespace IxlaZa.Wms.Plugin.Menu
             MenuManager.AddMenuItemFromType(classListMenu.DropDownItems, typeof(CreateClassListTask));
             MenuManager.AddMenuItemFromType(classListMenu.DropDownItems, typeof(LoadClassListTask));
             MenuManager.AddMenuItemFromType(classListMenu.DropDownItems, typeof(DismissCurrentClassTask));
-            classListMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.SeparatorMenu));
+            classListMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
 
             MenuManager.AddMenuItemFromType(classListMenu.DropDownItems, typeof(LoadADClassListTask));
-            classListMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.SeparatorMenu));
+            classListMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
 
             MenuManager.AddMenuItemFromType(classListMenu.DropDownItems, typeof(SaveCurrentClassListTask));
             MenuManager.AddMenuItemFromType(classListMenu.DropDownItems, typeof(CompareClassListTask));
 
             // The class list submenu becomes the first entry of the Administer menu.
             administerMenu.DropDownItems.Add(classListMenu);
-            administerMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.SeparatorMenu));
+            administerMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
 
             // This is the same task type that is added under the Demonstrate menu.
             MenuManager.AddMenuItemFromType(administerMenu.DropDownItems, typeof(RunProgramOnStudentMachine2Task));
-            administerMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.SeparatorMenu));
+            administerMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
 
             MenuManager.AddMenuItemFromType(administerMenu.DropDownItems, typeof(PowerOffStudentTask));
             MenuManager.AddMenuItemFromType(administerMenu.DropDownItems, typeof(LogOffStudentTask));
             MenuManager.AddMenuItemFromType(administerMenu.DropDownItems, typeof(RestartStudentTask));
             MenuManager.AddMenuItemFromType(administerMenu.DropDownItems, typeof(GroupLogOnTask));
-            administerMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.SeparatorMenu));
+            administerMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
 
             MenuManager.AddMenuItemFromType(administerMenu.DropDownItems, typeof(PowerOnStudentTask));
-            administerMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.SeparatorMenu));
+            administerMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
 
             MenuManager.AddMenuItemFromType(administerMenu.DropDownItems, typeof(SendFilesToStudentTask));
             MenuManager.AddMenuItemFromType(administerMenu.DropDownItems, typeof(CollectFilesFromStudentTask));
-            administerMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.SeparatorMenu));
+            administerMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
 
             MenuManager.AddMenuItemFromType(administerMenu.DropDownItems, typeof(ChangeStudentMachineNameTask));
-            administerMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.SeparatorMenu));
+            administerMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
 
             MenuManager.AddMenuItemFromType(administerMenu.DropDownItems, typeof(ChangeStudentChannelTask));
-            administerMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.SeparatorMenu));
+            administerMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
 
             MenuManager.AddMenuItemFromType(administerMenu.DropDownItems, typeof(RemoveStudentsFromClassTask));
             MenuManager.AddMenuItemFromType(administerMenu.DropDownItems, typeof(AddSelectedStudentBackIntoClassTask));
-            administerMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.SeparatorMenu));
+            administerMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
 
             MenuManager.AddMenuItemFromType(administerMenu.DropDownItems, typeof(ManageTeachersAssistantTask));
-            administerMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.SeparatorMenu));
+            administerMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
 
             MenuManager.AddMenuItemFromType(administerMenu.DropDownItems, typeof(UpdateIxlaZaOnSelectedStudentTask));
-            administerMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.SeparatorMenu));
+            administerMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
 
             // Options is the last Administer item, and no separator follows it.
             MenuManager.AddMenuItemFromType(administerMenu.DropDownItems, typeof(OptionsTask));
@@ -336,14 +336,14 @@ namespace IxlaZa.Wms.Plugin.Menu
         {
             var viewMenu = new ToolStripMenuItem
                            {
-                               Text = Console.Singleton.GetString(StringTableKey.Menu_View)
+                               Text = Console.Singleton.GetString(StringTableKey.PopupView)
                            };
 
             // The thumbnail size choices are grouped in their own submenu. Details and screen feed
             // views sit directly in the View menu.
             var switchViewMenu = new ToolStripMenuItem
             {
-                Text = Console.Singleton.GetString(StringTableKey.Menu_SwitchView)
+                Text = Console.Singleton.GetString(StringTableKey.PopupThumbnails)
             };
 
             MenuManager.AddMenuItemFromType(switchViewMenu.DropDownItems, typeof(IxlaZa.Wms.Teacher.ConsoleTask.ChangeToSmallThumbnailsViewTask));
@@ -355,18 +355,18 @@ namespace IxlaZa.Wms.Plugin.Menu
             viewMenu.DropDownItems.Add(switchViewMenu);
 
             MenuManager.AddMenuItemFromType(viewMenu.DropDownItems, typeof(IxlaZa.Wms.Teacher.ConsoleTask.ChangeToDetailsViewTask));
-            viewMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.SeparatorMenu));
+            viewMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
 
             MenuManager.AddMenuItemFromType(viewMenu.DropDownItems, typeof(IxlaZa.Wms.Teacher.ConsoleTask.ChangeToScreenFeedViewTask));
-            viewMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.SeparatorMenu));
+            viewMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
 
             MenuManager.AddMenuItemFromType(viewMenu.DropDownItems, typeof(IxlaZa.Wms.Teacher.ConsoleTask.ViewStatusWindowTask));
             MenuManager.AddMenuItemFromType(viewMenu.DropDownItems, typeof(IxlaZa.Wms.Teacher.ConsoleTask.ShowEnrollmentMessages2Task));
-            viewMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.SeparatorMenu));
+            viewMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
 
             MenuManager.AddMenuItemFromType(viewMenu.DropDownItems, typeof(ProfileLoadTask));
             MenuManager.AddMenuItemFromType(viewMenu.DropDownItems, typeof(ProfileSaveTask));
-            viewMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.SeparatorMenu));
+            viewMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
 
             MenuManager.AddMenuItemFromType(viewMenu.DropDownItems, typeof(IxlaZa.Wms.Teacher.ConsoleTask.SelectAllStudentsTask));
             MenuManager.AddMenuItemFromType(viewMenu.DropDownItems, typeof(IxlaZa.Wms.Teacher.ConsoleTask.RefreshViewTask));
@@ -384,7 +384,7 @@ namespace IxlaZa.Wms.Plugin.Menu
             // can differ between builds.
             var helpMenu = new ToolStripMenuItem
                            {
-                               Text = Console.Singleton.GetString(StringTableKey.Menu_Help)
+                               Text = Console.Singleton.GetString(StringTableKey.PopupHelp)
                            };
 
             // Only present assistance menu if we are IxlaZa product
@@ -394,18 +394,18 @@ namespace IxlaZa.Wms.Plugin.Menu
                 // ProductName starts with "IxlaZa". The check is case-sensitive.
                 MenuManager.AddMenuItemFromType(helpMenu.DropDownItems, typeof(AskQuestionTask));
                 MenuManager.AddMenuItemFromType(helpMenu.DropDownItems, typeof(CancelQuestionTask));
-                helpMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.SeparatorMenu));
+                helpMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
             }
 
             // ProductName is passed as the format argument {0}. A malformed format string in the
             // table makes string.Format throw FormatException and stops the rest of Initialize.
             var supportMenu = new ToolStripMenuItem
                            {
-                               Text = string.Format(Console.Singleton.GetString(StringTableKey.Menu_GetProductSupport), Console.ProductName)
+                               Text = string.Format(Console.Singleton.GetString(StringTableKey.PopupIxlaZaOnTheWeb), Console.ProductName)
                            };
 
             MenuManager.AddMenuItemFromType(supportMenu.DropDownItems, typeof(HelpIxlaZaProductsTask));
-            supportMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.SeparatorMenu));
+            supportMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
 
             // Contains is an ordinal, case-sensitive match. Any product name containing "Insight"
             // loses only the tutorials item; the rest of the support submenu stays the same.
@@ -416,20 +416,20 @@ namespace IxlaZa.Wms.Plugin.Menu
 
             MenuManager.AddMenuItemFromType(supportMenu.DropDownItems, typeof(HelpUsersGuideTask));
             MenuManager.AddMenuItemFromType(supportMenu.DropDownItems, typeof(HelpOnlineSupportTask));
-            supportMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.SeparatorMenu));
+            supportMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
 
             MenuManager.AddMenuItemFromType(supportMenu.DropDownItems, typeof(CheckForUpdatesTask));
             // The support submenu is attached only after all of its items are added.
             helpMenu.DropDownItems.Add(supportMenu);
 
-            helpMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.SeparatorMenu));
+            helpMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
             // The string table returns the literal "<Missing>" for this key when it has no entry.
             // In that case both the tell-a-friend item and its separator are left out, so two
             // separators never end up next to each other.
-            if (Console.Singleton.GetString(StringTableKey.Labels_TellAFriend) != "<Missing>")
+            if (Console.Singleton.GetString(StringTableKey.MenuHelpTellAFriend) != "<Missing>")
             {
                 MenuManager.AddMenuItemFromType(helpMenu.DropDownItems, typeof(HelpTellAFriendTask));
-                helpMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.SeparatorMenu));
+                helpMenu.DropDownItems.Add(Console.Singleton.GetString(StringTableKey.MenuSeparator));
             }
 
             // About is always the last item of the Help menu, whatever the product name or string

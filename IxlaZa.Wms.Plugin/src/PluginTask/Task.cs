@@ -34,7 +34,7 @@ namespace IxlaZa.Wms.Plugin.PluginTask
 			MainTabControl.Singleton.ShowWaitCursor(true);
 			// If the live remote display is showing, toggles it off through the screen-feed task
 			// before switching to thumbnails.
-			bool has_remote_view = Console.Singleton.IsMenuItemChecked(WmsApiCommand.ViewRemoteDisplayWindow);
+			bool has_remote_view = Console.Singleton.IsMenuItemChecked(WmsApiCommand.IdmViewScreenFeed);
 			if (has_remote_view)
 			{
 				TaskManager.Singleton.GetTask(typeof(ChangeToScreenFeedViewTask)).Execute(null);
@@ -69,7 +69,7 @@ namespace IxlaZa.Wms.Plugin.PluginTask
 		{
 			MainTabControl.Singleton.ShowWaitCursor(true);
 			ListView view = MainTabControl.Singleton.StudentView;
-			bool has_remote_view = Console.Singleton.IsMenuItemChecked(WmsApiCommand.ViewRemoteDisplayWindow);
+			bool has_remote_view = Console.Singleton.IsMenuItemChecked(WmsApiCommand.IdmViewScreenFeed);
 			if (has_remote_view)
 			{
 				TaskManager.Singleton.GetTask(typeof(ChangeToScreenFeedViewTask)).Execute(null);
@@ -101,7 +101,7 @@ namespace IxlaZa.Wms.Plugin.PluginTask
 		{
 			MainTabControl.Singleton.ShowWaitCursor(true);
 			ListView view = MainTabControl.Singleton.StudentView;
-			bool has_remote_view = Console.Singleton.IsMenuItemChecked(WmsApiCommand.ViewRemoteDisplayWindow);
+			bool has_remote_view = Console.Singleton.IsMenuItemChecked(WmsApiCommand.IdmViewScreenFeed);
 			if (has_remote_view)
 			{
 				TaskManager.Singleton.GetTask(typeof(ChangeToScreenFeedViewTask)).Execute(null);
@@ -133,7 +133,7 @@ namespace IxlaZa.Wms.Plugin.PluginTask
 		{
 			MainTabControl.Singleton.ShowWaitCursor(true);
 			ListView view = MainTabControl.Singleton.StudentView;
-			bool has_remote_view = Console.Singleton.IsMenuItemChecked(WmsApiCommand.ViewRemoteDisplayWindow);
+			bool has_remote_view = Console.Singleton.IsMenuItemChecked(WmsApiCommand.IdmViewScreenFeed);
 			if (has_remote_view)
 			{
 				TaskManager.Singleton.GetTask(typeof(ChangeToScreenFeedViewTask)).Execute(null);
@@ -240,7 +240,7 @@ namespace IxlaZa.Wms.Plugin.PluginTask
 			}
 			// The state is captured before base.Execute and the window is then set to its
 			// opposite.
-			bool has_remote_view = Console.Singleton.IsMenuItemChecked(WmsApiCommand.ViewRemoteDisplayWindow);
+			bool has_remote_view = Console.Singleton.IsMenuItemChecked(WmsApiCommand.IdmViewScreenFeed);
 			Action act = () =>
 			{
 				base.Execute(parameter);

@@ -77,11 +77,11 @@ namespace IxlaZa.Wms.Plugin.StatusView
             var col = new ColumnHeader();
             if (title == StatusViewTitle.StatusMessages)
             {
-              col.Text = Console.Singleton.GetString(StringTableKey.StatusViewTitle);
+              col.Text = Console.Singleton.GetString(StringTableKey.Status);
             }
             else
             {
-              col.Text = Console.Singleton.GetString(StringTableKey.EnrollmentViewTitle);
+              col.Text = Console.Singleton.GetString(StringTableKey.EnrollmentStatus);
             }
             col.Width = this.ClientSize.Width;
             // Replaces any existing header, so the list always has exactly one column.

@@ -100,7 +100,6 @@ namespace IxlaZa.Wms.Teacher.CommandBus
         IdmSelectAll = 32995,
         IdmRefresh = 32996,
         IdmViewScreenFeed = 33126,
-        ViewRemoteDisplayWindow = IdmViewScreenFeed,
         IdmHints = 33031,
         IdmHelpIxlaZaProducts = 32997,
         IdmHelpTutorials = 33091,
