@@ -57,7 +57,7 @@ namespace IxlaZa.Wms.Teacher
         /// <summary>
         /// The general logging category
         /// </summary>
-        const int LogCategoryGeneral = -2147418112;
+        internal const int LogCategoryGeneral = -2147418112;
 
         /// <summary>
         /// The singleton instance of this class
@@ -109,7 +109,7 @@ namespace IxlaZa.Wms.Teacher
             this.CloseCommandPipe();
             this.CommandPipe.Dispose();
 
-            GC.SuppressFinalize(true);
+            GC.SuppressFinalize(this);
         }
 
         /// <summary>

@@ -136,11 +136,11 @@ namespace IxlaZa.Wms.Teacher
         {
             // Address holds the first octet in its lowest byte, so 0x0100A8C0 prints as
             // 192.168.0.1; the port is byte-swapped as in Id.
-            return (string.Format(CultureInfo.InvariantCulture, "{0}.{1}.{2}.{3}:{4}", (Int32)(this.Address & 0xFF),
-                                                                                       (Int32)((this.Address & 0xFF00) >> 8),
-                                                                                       (Int32)((this.Address & 0xFF0000) >> 16),
-                                                                                       (Int32)((this.Address & 0xFF000000) >> 24),
-                                                                                       (Int32)(((this.TcpPort >> 8) | (this.TcpPort << 8)) & 0xFFFF)));
+            return (string.Format(CultureInfo.InvariantCulture, "{0}.{1}.{2}.{3}:{4}", this.Address & 0xFF,
+                                                                                       (this.Address & 0xFF00) >> 8,
+                                                                                       (this.Address & 0xFF0000) >> 16,
+                                                                                       (this.Address & 0xFF000000) >> 24,
+                                                                                       ((this.TcpPort >> 8) | (this.TcpPort << 8)) & 0xFFFF));
         }
 
         /// <summary>
@@ -322,7 +322,7 @@ namespace IxlaZa.Wms.Teacher
             uint dot1 = address & 0xFF;
             // Swaps the two low bytes of the port and drops anything above them. Example: 0x901F
             // becomes 0x1F90, which is 8080.
-            uint port = ((tcpPort >> 8) | (tcpPort << 8)) & (UInt32)0xFFFF;
+            uint port = ((tcpPort >> 8) | (tcpPort << 8)) & 0xFFFF;
 
             return String.Format(CultureInfo.CurrentUICulture, "{0}.{1}.{2}.{3}:{4}", dot1, dot2, dot3, dot4, port);
         }

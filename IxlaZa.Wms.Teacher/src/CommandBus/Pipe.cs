@@ -143,7 +143,7 @@ namespace IxlaZa.Wms.Teacher.CommandBus
             }
         }
 
-        private EventHandler Connectedhandler;
+        private EventHandler connectedHandler;
         /// <summary>
         /// Lock-free add/remove: the CAS is retried until no other thread has swapped the delegate
         /// in between.
@@ -152,51 +152,51 @@ namespace IxlaZa.Wms.Teacher.CommandBus
         {
             add
             {
-                EventHandler subscriberList = Connectedhandler;
+                EventHandler subscriberList = connectedHandler;
                 EventHandler assumedSubscriberList;
                 do
                 {
                     assumedSubscriberList = subscriberList;
                     var newSubscriberList = (EventHandler)Delegate.Combine(assumedSubscriberList, value);
-                    subscriberList = System.Threading.Interlocked.CompareExchange(ref Connectedhandler, newSubscriberList, assumedSubscriberList);
+                    subscriberList = System.Threading.Interlocked.CompareExchange(ref connectedHandler, newSubscriberList, assumedSubscriberList);
                 } while (subscriberList != assumedSubscriberList); 
             }
             remove
             {
-                EventHandler subscriberList = Connectedhandler;
+                EventHandler subscriberList = connectedHandler;
                 EventHandler assumedSubscriberList;
                 do
                 {
                     assumedSubscriberList = subscriberList;
                     var newSubscriberList = (EventHandler)Delegate.Remove(assumedSubscriberList, value);
-                    subscriberList = System.Threading.Interlocked.CompareExchange(ref Connectedhandler, newSubscriberList, assumedSubscriberList);
+                    subscriberList = System.Threading.Interlocked.CompareExchange(ref connectedHandler, newSubscriberList, assumedSubscriberList);
                 } while (subscriberList != assumedSubscriberList);
             }
         }
 
-        private EventHandler disconnectedhandler;
+        private EventHandler disconnectedHandler;
         public event EventHandler Disconnected
         {
             add
             {
-                EventHandler subscriberList = disconnectedhandler;
+                EventHandler subscriberList = disconnectedHandler;
                 EventHandler assumedSubscriberList;
                 do
                 {
                     assumedSubscriberList = subscriberList;
                     var newSubscriberList = (EventHandler)Delegate.Combine(assumedSubscriberList, value);
-                    subscriberList = System.Threading.Interlocked.CompareExchange(ref disconnectedhandler, newSubscriberList, assumedSubscriberList);
+                    subscriberList = System.Threading.Interlocked.CompareExchange(ref disconnectedHandler, newSubscriberList, assumedSubscriberList);
                 } while (subscriberList != assumedSubscriberList);
             }
             remove
             {
-                EventHandler subscriberList = disconnectedhandler;
+                EventHandler subscriberList = disconnectedHandler;
                 EventHandler assumedSubscriberList;
                 do
                 {
                     assumedSubscriberList = subscriberList;
                     var newSubscriberList = (EventHandler)Delegate.Remove(assumedSubscriberList, value);
-                    subscriberList = System.Threading.Interlocked.CompareExchange(ref disconnectedhandler, newSubscriberList, assumedSubscriberList);
+                    subscriberList = System.Threading.Interlocked.CompareExchange(ref disconnectedHandler, newSubscriberList, assumedSubscriberList);
                 } while (subscriberList != assumedSubscriberList);
             }
         }
@@ -218,7 +218,7 @@ namespace IxlaZa.Wms.Teacher.CommandBus
         /// <param name="timeout"></param>
         public void Connect(int timeout)
         {
-            Thread ResponseThread;
+            Thread responseThread;
             bool gotLock = false;
             try
             {
@@ -242,18 +242,16 @@ namespace IxlaZa.Wms.Teacher.CommandBus
 
                 // The reader thread must start before the sync write, otherwise its reply would
                 // never be read and the wait would only time out.
-                ResponseThread = new Thread(new ParameterizedThreadStart(ResponseManager.ResponseThreadHandler));
-                ResponseThread.Start(new object[] { this, ResponseManager, PipeClient });
+                responseThread = new Thread(new ParameterizedThreadStart(ResponseManager.ResponseThreadHandler));
+                responseThread.Start(new object[] { this, ResponseManager, PipeClient });
 
                 //create the synchronization request
-                byte[] syncBuff = new byte[4];
-
-                Buffer.BlockCopy(BitConverter.GetBytes(MagicSynchronizeValue), 0, syncBuff, 0, BitConverter.GetBytes(MagicSynchronizeValue).Length);
+                byte[] syncBuff = BitConverter.GetBytes(MagicSynchronizeValue);
                 try
                 {
                     // Blocks while still holding PipeLock. Monitor is reentrant, so the nested
                     // Write and WriteAsync calls on this thread go through.
-                    OutstandingCommand oc = Write((uint)CommandBusCommand.Synchronize, syncBuff, BitConverter.GetBytes(MagicSynchronizeValue).Length, timeout);
+                    OutstandingCommand oc = Write((uint)CommandBusCommand.Synchronize, syncBuff, syncBuff.Length, timeout);
                     // The server must echo 0xEBEBEBEB; any other value means the two ends disagree
                     // on framing.
                     if ((uint)(oc.ReturnValue ?? 0xFFFFFFFF) != MagicSynchronizeValue)
@@ -284,9 +282,9 @@ namespace IxlaZa.Wms.Teacher.CommandBus
             // deadlock on PipeLock.
             Thread asyncEvent = new Thread(() =>
             {
-                if (Connectedhandler != null)
+                if (connectedHandler != null)
                 {
-                    Connectedhandler(this,  new EventArgs());
+                    connectedHandler(this,  new EventArgs());
                 }
                 });
             asyncEvent.Start();
@@ -325,9 +323,9 @@ namespace IxlaZa.Wms.Teacher.CommandBus
                 }
             }
             // Raised after PipeLock is released, on the calling thread.
-            if (disconnectedhandler != null)
+            if (disconnectedHandler != null)
             {
-                disconnectedhandler(this, new EventArgs());
+                disconnectedHandler(this, new EventArgs());
             }
         }
 
@@ -387,7 +385,7 @@ namespace IxlaZa.Wms.Teacher.CommandBus
 
             // The header holds command, counter and total length, each a uint32 at offsets 0, 4
             // and 8.
-            UInt32 commandHeaderSize = (uint)Constants.BaseCommandHeaderSize;
+            int commandHeaderSize = Constants.BaseCommandHeaderSize;
 
             //create a buffer into which we can copy & write with 1 call
             byte[] commandBuffer = new byte[payloadLength + commandHeaderSize];
@@ -416,7 +414,7 @@ namespace IxlaZa.Wms.Teacher.CommandBus
 
                       
                         //ship out the header
-                        PipeClient.Write(commandBuffer, 0, (int)commandHeaderSize);
+                        PipeClient.Write(commandBuffer, 0, commandHeaderSize);
                         // A null payload is allowed only with payloadLength 0, because then it is
                         // never touched.
                         if (payloadLength != 0)
@@ -464,7 +462,7 @@ namespace IxlaZa.Wms.Teacher.CommandBus
                     return;
                 }
                 EventLog.EventWrite(EventLevel.Error, (int)Constants.EventLogCodes.LogCodePipeDegraded,
-                                CommandHeaderToString(commandBuffer, 0, (int)commandHeaderSize + payloadLength));
+                                CommandHeaderToString(commandBuffer, 0, commandHeaderSize + payloadLength));
                 // Any write failure tears the link down, which aborts all pending commands.
                 this.Disconnect();
             }

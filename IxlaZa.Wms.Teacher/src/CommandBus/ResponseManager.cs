@@ -51,11 +51,11 @@ namespace  IxlaZa.Wms.Teacher.CommandBus
                     HandleUpdateResource(currentPipe, args);
                     break;
                 // Every code without its own case is treated as a command completion carrying the
-                // id at 4 and a sequence position at 12.
+                // request's counter at 4 and its return value at 12.
                 default:
-                    uint ngkId = BitConverter.ToUInt32(args.Payload, 4);
-                    uint sequencePosition = BitConverter.ToUInt32(args.Payload, 12);
-                    currentPipe.CompleteCommand(ngkId, sequencePosition);
+                    uint commandId = BitConverter.ToUInt32(args.Payload, 4);
+                    uint returnValue = BitConverter.ToUInt32(args.Payload, 12);
+                    currentPipe.CompleteCommand(commandId, returnValue);
                     break;
                 case (uint)CommandBusResponse.UpdateStudent:
                     HandleUpdateStudent(args);
@@ -210,10 +210,6 @@ namespace  IxlaZa.Wms.Teacher.CommandBus
                 currentStudent.TcpPort = tcpPort;
                 currentStudent.MachineName = machineName;
             }
-            else
-            {
-                uint currentState = currentStudent.State;
-            }
 
             currentStudent.Channel = BitConverter.ToUInt32(args.Payload, 28);
             currentStudent.State = BitConverter.ToUInt32(args.Payload, 32);
@@ -236,7 +232,7 @@ namespace  IxlaZa.Wms.Teacher.CommandBus
                 // one in place, and the rest of the update still applies.
                 if (stateIconImageStart > messageEnd || stateIconImageLength > messageEnd - stateIconImageStart)
                 {
-                    Microsoft.SharedComputing.Utils.EventLog.EventWrite(Microsoft.SharedComputing.Utils.EventLevel.Informational, -2147418112, String.Format(CultureInfo.CurrentCulture, "Invalid state icon bounds: {0},{1}", stateIconImageStart, stateIconImageLength));
+                    EventLog.EventWrite(EventLevel.Informational, Console.LogCategoryGeneral, String.Format(CultureInfo.CurrentCulture, "Invalid state icon bounds: {0},{1}", stateIconImageStart, stateIconImageLength));
                 }
                 else
                 try
@@ -248,7 +244,7 @@ namespace  IxlaZa.Wms.Teacher.CommandBus
                 }
                 catch (OverflowException)
                 {
-                    Microsoft.SharedComputing.Utils.EventLog.EventWrite(Microsoft.SharedComputing.Utils.EventLevel.Informational, -2147418112, String.Format(CultureInfo.CurrentCulture, "System.OverflowException while processing thumbnailbits: {0},{1}", stateIconImageStart, stateIconImageLength));
+                    EventLog.EventWrite(EventLevel.Informational, Console.LogCategoryGeneral, String.Format(CultureInfo.CurrentCulture, "System.OverflowException while processing thumbnailbits: {0},{1}", stateIconImageStart, stateIconImageLength));
                     // Rethrowing ends the reading loop in ResponseThreadHandler; its finally still
                     // stops the finalizer.
                     throw;
@@ -293,7 +289,7 @@ namespace  IxlaZa.Wms.Teacher.CommandBus
                 // sent.
                 if (thumbnailStart > messageEnd)
                 {
-                    Microsoft.SharedComputing.Utils.EventLog.EventWrite(Microsoft.SharedComputing.Utils.EventLevel.Informational, -2147418112, String.Format(CultureInfo.CurrentCulture, "Invalid thumbnail offset: {0},{1}", thumbnailStart, messageEnd));
+                    EventLog.EventWrite(EventLevel.Informational, Console.LogCategoryGeneral, String.Format(CultureInfo.CurrentCulture, "Invalid thumbnail offset: {0},{1}", thumbnailStart, messageEnd));
                     return;
                 }
                 // For example, start 40 and end 1040 give 1000 bytes. A start equal to the end
@@ -308,7 +304,7 @@ namespace  IxlaZa.Wms.Teacher.CommandBus
                 }
                 catch (OverflowException)
                 {
-                    Microsoft.SharedComputing.Utils.EventLog.EventWrite(Microsoft.SharedComputing.Utils.EventLevel.Informational, -2147418112, String.Format(CultureInfo.CurrentCulture, "System.OverflowException while processing thumbnailbits: {0},{1}", thumbnailStart, thumbnailLength));
+                    EventLog.EventWrite(EventLevel.Informational, Console.LogCategoryGeneral, String.Format(CultureInfo.CurrentCulture, "System.OverflowException while processing thumbnailbits: {0},{1}", thumbnailStart, thumbnailLength));
                     throw;
                 }
             }
@@ -348,8 +344,8 @@ namespace  IxlaZa.Wms.Teacher.CommandBus
             UpdateConsoleStatusResponseEventArgs ucsrea = new UpdateConsoleStatusResponseEventArgs();
             // The frame holds the header and four flag words, 28 bytes; other lengths are only
             // logged, and the flags below are still read and finalized.
-            uint consoleStatus = BitConverter.ToUInt32(args.Payload, 8);
-            switch (consoleStatus)
+            uint frameLength = BitConverter.ToUInt32(args.Payload, 8);
+            switch (frameLength)
             {
                 case 28:
                     break;
@@ -357,14 +353,14 @@ namespace  IxlaZa.Wms.Teacher.CommandBus
                     // During shutdown an unexpected value drops the whole update without
                     // finalizing it.
                     if (ShutdownManager.Singleton.IsShuttingDown) return;
-                    Microsoft.SharedComputing.Utils.EventLog.EventWrite(Microsoft.SharedComputing.Utils.EventLevel.Informational, -2147418112, String.Format(CultureInfo.CurrentCulture, "OnResponseUpdateConsoleStatus -> invalid console status: {0}", consoleStatus));
+                    EventLog.EventWrite(EventLevel.Informational, Console.LogCategoryGeneral, String.Format(CultureInfo.CurrentCulture, "OnResponseUpdateConsoleStatus -> invalid console status: {0}", frameLength));
                     break;
             }
             // Nonzero words are treated as true for each flag.
-            ucsrea.RefreshingStudentList = (0 == BitConverter.ToUInt32(args.Payload, 12)) ? false : true;
-            ucsrea.SelectionChanged = (0 == BitConverter.ToUInt32(args.Payload, 16)) ? false : true;
+            ucsrea.RefreshingStudentList = 0 != BitConverter.ToUInt32(args.Payload, 12);
+            ucsrea.SelectionChanged = 0 != BitConverter.ToUInt32(args.Payload, 16);
             ucsrea.TeacherState = BitConverter.ToUInt32(args.Payload, 20);
-            ucsrea.MachineNamesUnique = (0 == BitConverter.ToUInt32(args.Payload, 24)) ? false : true;
+            ucsrea.MachineNamesUnique = 0 != BitConverter.ToUInt32(args.Payload, 24);
 
             Finalizer.FinalizeResponse(ucsrea);
         }
@@ -391,8 +387,8 @@ namespace  IxlaZa.Wms.Teacher.CommandBus
 
             // The pending command is completed in every case. The value is null when the resource
             // is empty, out of bounds or not a string.
-            uint ngkId = BitConverter.ToUInt32(args.Payload, 4);
-            pipe.CompleteCommand(ngkId, resourceValue);
+            uint commandId = BitConverter.ToUInt32(args.Payload, 4);
+            pipe.CompleteCommand(commandId, resourceValue);
         }
 
         public event SelectStudentsResponseEventHandler SelectStudents
@@ -435,7 +431,7 @@ namespace  IxlaZa.Wms.Teacher.CommandBus
             {
                 SelectStudentsResponseEventArgs ssrea = new SelectStudentsResponseEventArgs { Student = currentStudent };
                 // Any nonzero word means selected.
-                ssrea.Selected = (0 == BitConverter.ToUInt32(args.Payload, 20)) ? false : true;
+                ssrea.Selected = 0 != BitConverter.ToUInt32(args.Payload, 20);
                 Finalizer.FinalizeResponse(ssrea);
             }
         }
@@ -486,7 +482,7 @@ namespace  IxlaZa.Wms.Teacher.CommandBus
                     // During shutdown an invalid id abandons the update, so neither the console
                     // menus nor subscribers receive it.
                     if (ShutdownManager.Singleton.IsShuttingDown) return;
-                    Microsoft.SharedComputing.Utils.EventLog.EventWrite(Microsoft.SharedComputing.Utils.EventLevel.Informational, -2147418112, String.Format(CultureInfo.CurrentCulture, "OnResponseUpdateMenus -> invalid menu identifier: {0}", mi.Id));
+                    EventLog.EventWrite(EventLevel.Informational, Console.LogCategoryGeneral, String.Format(CultureInfo.CurrentCulture, "OnResponseUpdateMenus -> invalid menu identifier: {0}", mi.Id));
                     // An invalid entry still takes 8 bytes, so both words are skipped to reach the
                     // next pair.
                     currentOffset += 4;
@@ -595,14 +591,14 @@ namespace  IxlaZa.Wms.Teacher.CommandBus
                     uint responseLength = BitConverter.ToUInt32(buffer, 8);
                     if (responseLength > 213000)
                     {
-                        Microsoft.SharedComputing.Utils.EventLog.EventWrite(Microsoft.SharedComputing.Utils.EventLevel.Informational, -2147418112, String.Format(CultureInfo.CurrentCulture, "Length on a response packet is too long: {0}", responseLength));
+                        EventLog.EventWrite(EventLevel.Informational, Console.LogCategoryGeneral, String.Format(CultureInfo.CurrentCulture, "Length on a response packet is too long: {0}", responseLength));
                         // A bad length leaves the stream position unknown, so reading stops
                         // instead of trying to resynchronise.
                         return;
                     }
                     if (responseLength < responseHeaderSize)
                     {
-                        Microsoft.SharedComputing.Utils.EventLog.EventWrite(Microsoft.SharedComputing.Utils.EventLevel.Informational, -2147418112, String.Format(CultureInfo.CurrentCulture, "Length on a response packet is too short: {0}", responseLength));
+                        EventLog.EventWrite(EventLevel.Informational, Console.LogCategoryGeneral, String.Format(CultureInfo.CurrentCulture, "Length on a response packet is too short: {0}", responseLength));
                         return;
                     }
                     // Only the remainder after the header is read next. For a declared length of
@@ -640,7 +636,7 @@ namespace  IxlaZa.Wms.Teacher.CommandBus
                     // which uses the header word instead.
                     responseReceivedEventArgs.Length = responseLength;
                     responseReceivedEventArgs.Payload = buffer;
-                    responseReceivedEventArgs.PayloadOffset = (int)responseHeaderSize;
+                    responseReceivedEventArgs.PayloadOffset = responseHeaderSize;
 
                     responseManager.ResponseReceived(pipe, responseReceivedEventArgs);
                 }
