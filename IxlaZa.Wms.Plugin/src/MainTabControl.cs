@@ -396,14 +396,14 @@ namespace IxlaZa.Wms.Plugin
       ParentForm.FormClosing += MainTabControl_FormClosing;
 
       // The lower pane follows the status window and enrollment messages menu items.
-      ((TaskBase)TaskManager.Singleton.GetTask(typeof(IxlaZa.Wms.Teacher.ConsoleTask.ViewStatusWindowTask))).CanExecuteChanged += MainTabControl_CanExecuteChanged;
-      ((TaskBase)TaskManager.Singleton.GetTask(typeof(IxlaZa.Wms.Teacher.ConsoleTask.ShowEnrollmentMessages2Task))).CanExecuteChanged += MainTabControl_CanExecuteChanged;
+      TaskManager.Singleton.GetTask(typeof(IxlaZa.Wms.Teacher.ConsoleTask.ViewStatusWindowTask)).CanExecuteChanged += MainTabControl_CanExecuteChanged;
+      TaskManager.Singleton.GetTask(typeof(IxlaZa.Wms.Teacher.ConsoleTask.ShowEnrollmentMessages2Task)).CanExecuteChanged += MainTabControl_CanExecuteChanged;
 
       // kick off a startup thread
-      Thread wt = new Thread(new ParameterizedThreadStart(OnStartup));
+      Thread startupThread = new Thread(new ParameterizedThreadStart(OnStartup));
       // Loading, sleeping and retrying run on their own thread, so the UI thread stays free to
       // serve the Invoke calls this work makes.
-      wt.Start(this);
+      startupThread.Start(this);
     }
 
     protected static void OnStartup(Object parameter)
@@ -646,7 +646,7 @@ namespace IxlaZa.Wms.Plugin
     {
       if (e.PropertyName == "State")
       {
-        switch ((ConsoleState)Console.Singleton.State)
+        switch (Console.Singleton.State)
         {
           case ConsoleState.Active:
             // Entering Active minimizes the dashboard only when coming from a state other than
@@ -685,14 +685,14 @@ namespace IxlaZa.Wms.Plugin
 
         // This is updated for every State change, including states with no case above. Those
         // states leave the panes as they are.
-        PreviousConsoleState = (ConsoleState)Console.Singleton.State;
+        PreviousConsoleState = Console.Singleton.State;
       }
     }
 
 
     protected void MainTabControl_CanExecuteChanged(object sender, EventArgs e)
     {
-      CheckedSyncCommandTask command = TaskManager.Singleton.GetTask(typeof(IxlaZa.Wms.Teacher.ConsoleTask.ShowEnrollmentMessages2Task)) as CheckedSyncCommandTask;
+      CheckedSyncCommandTask showEnrollmentCommand = TaskManager.Singleton.GetTask(typeof(IxlaZa.Wms.Teacher.ConsoleTask.ShowEnrollmentMessages2Task)) as CheckedSyncCommandTask;
       CheckedSyncCommandTask showStatusCommand = TaskManager.Singleton.GetTask(typeof(IxlaZa.Wms.Teacher.ConsoleTask.ViewStatusWindowTask)) as CheckedSyncCommandTask;
       Action action = null;
       // The status window takes precedence when both are checked. With neither checked, the lower
@@ -704,7 +704,7 @@ namespace IxlaZa.Wms.Plugin
           ShowStatusWindow(true);
         });
       }
-      else if (command.Checked)
+      else if (showEnrollmentCommand.Checked)
       {
         action = (delegate()
         {
@@ -816,7 +816,7 @@ namespace IxlaZa.Wms.Plugin
     }
 
     /// <summary>
-    /// Switch to the appropriate remote display window.
+    /// Shows or hides the lower pane with the enrollment messages.
     /// </summary>
     /// <param name="show"></param>
     public void ShowEnrollmentWindow(bool show)
@@ -833,7 +833,7 @@ namespace IxlaZa.Wms.Plugin
     }
 
     /// <summary>
-    /// Switch to the appropriate remote display window.
+    /// Shows or hides the lower pane with the status messages.
     /// </summary>
     /// <param name="show"></param>
     public void ShowStatusWindow(bool show)

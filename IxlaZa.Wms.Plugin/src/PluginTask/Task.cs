@@ -34,8 +34,8 @@ namespace IxlaZa.Wms.Plugin.PluginTask
 			MainTabControl.Singleton.ShowWaitCursor(true);
 			// If the live remote display is showing, toggles it off through the screen-feed task
 			// before switching to thumbnails.
-			bool has_remote_view = Console.Singleton.IsMenuItemChecked(WmsApiCommand.IdmViewScreenFeed);
-			if (has_remote_view)
+			bool hasRemoteView = Console.Singleton.IsMenuItemChecked(WmsApiCommand.IdmViewScreenFeed);
+			if (hasRemoteView)
 			{
 				TaskManager.Singleton.GetTask(typeof(ChangeToScreenFeedViewTask)).Execute(null);
 			}
@@ -69,8 +69,8 @@ namespace IxlaZa.Wms.Plugin.PluginTask
 		{
 			MainTabControl.Singleton.ShowWaitCursor(true);
 			ListView view = MainTabControl.Singleton.StudentView;
-			bool has_remote_view = Console.Singleton.IsMenuItemChecked(WmsApiCommand.IdmViewScreenFeed);
-			if (has_remote_view)
+			bool hasRemoteView = Console.Singleton.IsMenuItemChecked(WmsApiCommand.IdmViewScreenFeed);
+			if (hasRemoteView)
 			{
 				TaskManager.Singleton.GetTask(typeof(ChangeToScreenFeedViewTask)).Execute(null);
 			}
@@ -101,8 +101,8 @@ namespace IxlaZa.Wms.Plugin.PluginTask
 		{
 			MainTabControl.Singleton.ShowWaitCursor(true);
 			ListView view = MainTabControl.Singleton.StudentView;
-			bool has_remote_view = Console.Singleton.IsMenuItemChecked(WmsApiCommand.IdmViewScreenFeed);
-			if (has_remote_view)
+			bool hasRemoteView = Console.Singleton.IsMenuItemChecked(WmsApiCommand.IdmViewScreenFeed);
+			if (hasRemoteView)
 			{
 				TaskManager.Singleton.GetTask(typeof(ChangeToScreenFeedViewTask)).Execute(null);
 			}
@@ -133,8 +133,8 @@ namespace IxlaZa.Wms.Plugin.PluginTask
 		{
 			MainTabControl.Singleton.ShowWaitCursor(true);
 			ListView view = MainTabControl.Singleton.StudentView;
-			bool has_remote_view = Console.Singleton.IsMenuItemChecked(WmsApiCommand.IdmViewScreenFeed);
-			if (has_remote_view)
+			bool hasRemoteView = Console.Singleton.IsMenuItemChecked(WmsApiCommand.IdmViewScreenFeed);
+			if (hasRemoteView)
 			{
 				TaskManager.Singleton.GetTask(typeof(ChangeToScreenFeedViewTask)).Execute(null);
 			}
@@ -240,13 +240,13 @@ namespace IxlaZa.Wms.Plugin.PluginTask
 			}
 			// The state is captured before base.Execute and the window is then set to its
 			// opposite.
-			bool has_remote_view = Console.Singleton.IsMenuItemChecked(WmsApiCommand.IdmViewScreenFeed);
+			bool hasRemoteView = Console.Singleton.IsMenuItemChecked(WmsApiCommand.IdmViewScreenFeed);
 			Action act = () =>
 			{
 				base.Execute(parameter);
 			};
 			MainTabControl.ExecuteOnMainThread(act, MainTabControl.Singleton);
-			MainTabControl.Singleton.ShowRemoteDisplayWindow(!has_remote_view);
+			MainTabControl.Singleton.ShowRemoteDisplayWindow(!hasRemoteView);
 			MainTabControl.Singleton.ShowWaitCursor(false);
 		}
 	}
@@ -283,20 +283,14 @@ namespace IxlaZa.Wms.Plugin.PluginTask
 
 		public override void Execute(object parameter)
 		{
-			// foo is always null here, so the lambda is always assigned.
-			Action foo = null;
 			AboutBox aboutBox = null;
 			try
 			{
-				if (foo == null)
+				Action act = () =>
 				{
-					foo = () =>
-					{
-						aboutBox = new AboutBox();
-						aboutBox.ShowDialog(MainTabControl.Singleton);
-					};
-				}
-				var act = foo;
+					aboutBox = new AboutBox();
+					aboutBox.ShowDialog(MainTabControl.Singleton);
+				};
 				MainTabControl.ExecuteOnMainThread(act, MainTabControl.Singleton);
 			}
 			finally

@@ -67,12 +67,12 @@ namespace IxlaZa.Wms.Plugin.PluginTask
 		/// </summary>
 		public void Uninitialize()
 		{
-			foreach (var e in Tasks)
+			foreach (var task in Tasks)
 			{
-				var s = e.Value as IDisposable;
-				if (s != null)
+				var disposable = task.Value as IDisposable;
+				if (disposable != null)
 				{
-					s.Dispose();
+					disposable.Dispose();
 				}
 			}
 		}
@@ -89,9 +89,6 @@ namespace IxlaZa.Wms.Plugin.PluginTask
 			}
 
 			// new commands go here:
-			AddTask(typeof(ShowTeacherScreenFullScreenTask));
-			// Registering the same type again replaces the earlier instance under the same key, so
-			// only the last instance is returned.
 			AddTask(typeof(ShowTeacherScreenFullScreenTask));
 			AddTask(typeof(ShowTeachersScreenWindowedTask));
 			AddTask(typeof(StopShowingTeacherScreenTask));
@@ -164,8 +161,6 @@ namespace IxlaZa.Wms.Plugin.PluginTask
 			AddTask(typeof(ViewStatusWindowTask));
 			AddTask(typeof(StudentPropertiesTask));
 
-			// A repeat registration like this discards the instance created earlier in the list.
-			AddTask(typeof(ShowTeacherScreenDefaultTask));
 			AddTask(typeof(ShowDashboardTask));
 			AddTask(typeof(MinimizeDashboardTask));
 			AddTask(typeof(SetVisibilityTask));
