@@ -15,12 +15,12 @@ using Console = IxlaZa.Wms.Teacher.Console;
 namespace IxlaZa.Wms.Tests
 {
     /// <summary>
-    /// The classroom tab's jobs, through the tab as the dashboard stand-in hosts it, with the
+    /// What the classroom tab does, through the tab as the dashboard stand-in hosts it, with the
     /// teacher program stand-in as its peer. The tab is one per process and these tests go through
     /// its life in order, from the start to the close, so they run last.
     /// </summary>
     [Collection("~ Classroom tab, last: its close shuts the console down")]
-    [TestCaseOrderer("IxlaZa.Wms.Tests.ByName", "IxlaZa.Wms.Tests")]
+    [TestCaseOrderer("IxlaZa.Wms.Tests.InOrder", "IxlaZa.Wms.Tests")]
     public class ClassroomTabTests
     {
         static MainTabControl Tab
@@ -96,7 +96,7 @@ namespace IxlaZa.Wms.Tests
         }
 
         [Fact]
-        public void P01_StartAsksToRetryAndNoDisablesThenAConnectBuildsTheTab()
+        public void StartAsksToRetryAndNoDisablesThenAConnectBuildsTheTab()
         {
             TeacherProgram.Stop();
             Console.DefaultConnectTimeout = 1000;
@@ -118,7 +118,7 @@ namespace IxlaZa.Wms.Tests
         }
 
         [Fact]
-        public void P02_AMainMenuItemRunsItsTask()
+        public void AMainMenuItemRunsItsTask()
         {
             Select("Ann Lee");
             Click(MenuItem("Blank Screen"));
@@ -129,7 +129,7 @@ namespace IxlaZa.Wms.Tests
         }
 
         [Fact]
-        public void P03_ToolbarButtonsAndDropDownsRunTheirTasks()
+        public void ToolbarButtonsAndDropDownsRunTheirTasks()
         {
             Select("Ben Park");
             ToolStripItem mute = UiThread.Get(() => Tab.Toolbar.Items["btnMute"]);
@@ -148,7 +148,7 @@ namespace IxlaZa.Wms.Tests
         }
 
         [Fact]
-        public void P04_TheStudentListsContextMenuRunsItsTasks()
+        public void TheStudentListsContextMenuRunsItsTasks()
         {
             Select("Cara Diaz");
             ContextMenuStrip menu = UiThread.Get(() => Tab.StudentView.ContextMenuStrip);
@@ -159,7 +159,7 @@ namespace IxlaZa.Wms.Tests
         }
 
         [Fact]
-        public void P05_ItemsFollowTheTeachersMenuStates()
+        public void ItemsFollowTheTeachersMenuStates()
         {
             ToolStripItem stop = MenuItem("Stop Showing Teacher's Screen");
             Assert.False(UiThread.Get(() => stop.Enabled));
@@ -171,7 +171,7 @@ namespace IxlaZa.Wms.Tests
         }
 
         [Fact]
-        public void P06_TheStudentListLeavesReturnsSortsAndSelectsBothWays()
+        public void TheStudentListLeavesReturnsSortsAndSelectsBothWays()
         {
             Select("Dev Shah");
             Click(MenuItem("Remove Students From Class"));
@@ -193,7 +193,7 @@ namespace IxlaZa.Wms.Tests
         }
 
         [Fact]
-        public void P07_ViewsSwitchBetweenThumbnailsDetailsAndTheScreenFeed()
+        public void ViewsSwitchBetweenThumbnailsDetailsAndTheScreenFeed()
         {
             Click(MenuItem("Thumbnails Small"));
             Until(() => UiThread.Get(() => Tab.StudentView.View == View.LargeIcon && Tab.StudentView.LargeImageList.ImageSize == new Size(64, 63)), "small thumbnails");
@@ -218,7 +218,7 @@ namespace IxlaZa.Wms.Tests
         }
 
         [Fact]
-        public void P08_TheStatusAndEnrollmentWindowsShowTheMessages()
+        public void TheStatusAndEnrollmentWindowsShowTheMessages()
         {
             Click(MenuItem("Status Window"));
             Until(() => UiThread.Get(() => Tab.StatusView.Visible && Tab.StatusView.Columns.Count == 1 && Tab.StatusView.Columns[0].Text == "Status Messages"), "the status window");
@@ -235,7 +235,7 @@ namespace IxlaZa.Wms.Tests
         }
 
         [Fact]
-        public void P09_ConsoleStatesShowAndHideTheRemoteDisplay()
+        public void ConsoleStatesShowAndHideTheRemoteDisplay()
         {
             Select("Ann Lee");
             Click(MenuItem("View Student Screen"));
@@ -246,7 +246,7 @@ namespace IxlaZa.Wms.Tests
         }
 
         [Fact]
-        public void P10_TheAboutBoxShowsTheProduct()
+        public void TheAboutBoxShowsTheProduct()
         {
             Click(MenuItem("About"));
             Form about = null;
@@ -257,7 +257,7 @@ namespace IxlaZa.Wms.Tests
         }
 
         [Fact]
-        public void P11_ALostConnectionTearsTheMenusDownAndAYesReconnects()
+        public void ALostConnectionTearsTheMenusDownAndAYesReconnects()
         {
             ToolStripMenuItem demonstrate = IxlaZa.Wms.Plugin.Menu.MainMenu.DemonstrateMenu;
             TeacherProgram.Stop();
@@ -271,7 +271,7 @@ namespace IxlaZa.Wms.Tests
         }
 
         [Fact]
-        public void P12_ClosingStopsWhatRunsAndDisposesTheConsole()
+        public void ClosingStopsWhatRunsAndDisposesTheConsole()
         {
             Click(MenuItem("Co-browse"));
             Until(() => Console.Singleton.IsMenuItemChecked(WmsApiCommand.IdmCoBrowse), "co-browsing");

@@ -11,7 +11,7 @@ using Console = IxlaZa.Wms.Teacher.Console;
 namespace IxlaZa.Wms.Tests
 {
     /// <summary>
-    /// The teacher library's jobs with the teacher program (its stand-in) as the peer, through
+    /// What the teacher library does with the teacher program (its stand-in) as the peer, through
     /// Console.Singleton, the tasks and the pipe. Each test leaves the pipe closed.
     /// </summary>
     public class TeacherProgramTests : IDisposable
@@ -37,7 +37,7 @@ namespace IxlaZa.Wms.Tests
         }
 
         [Fact]
-        public void T12_LaunchStartsTheTeacherProgramFromTheWorkingFolder()
+        public void LaunchStartsTheTeacherProgramFromTheWorkingFolder()
         {
             Assert.Equal("WmsTeacher.exe", Console.WmsTeacherPath);
             TeacherProgram.Stop();
@@ -51,7 +51,7 @@ namespace IxlaZa.Wms.Tests
         }
 
         [Fact]
-        public void T1_ConnectSynchronizesAndRaisesConnected()
+        public void ConnectSynchronizesAndRaisesConnected()
         {
             var connected = new ManualResetEventSlim();
             EventHandler handler = (s, e) => connected.Set();
@@ -71,7 +71,7 @@ namespace IxlaZa.Wms.Tests
         }
 
         [Fact]
-        public void T1_ConnectFailsWithoutATeacherProgramAndOnAWrongEcho()
+        public void ConnectFailsWithoutATeacherProgramAndOnAWrongEcho()
         {
             TeacherProgram.Stop();
             int timeout = Console.DefaultConnectTimeout;
@@ -103,7 +103,7 @@ namespace IxlaZa.Wms.Tests
         }
 
         [Fact]
-        public void T3_AKeepAliveGoesOutAfterTwoSecondsWithoutAWrite()
+        public void AKeepAliveGoesOutAfterTwoSecondsWithoutAWrite()
         {
             TeacherProgram.Stop();
             using (var peer = new FakeTeacher(0xEBEBEBEB))
@@ -119,7 +119,7 @@ namespace IxlaZa.Wms.Tests
         }
 
         [Fact]
-        public void T2_CloseOrTheTeacherGoingAwayClearsTheConsole()
+        public void CloseOrTheTeacherGoingAwayClearsTheConsole()
         {
             var disconnected = new SemaphoreSlim(0);
             EventHandler handler = (s, e) => disconnected.Release();
@@ -148,7 +148,7 @@ namespace IxlaZa.Wms.Tests
         }
 
         [Fact]
-        public void T4_CommandsActOnTheGivenStudentsOrOnTheTeachersSelection()
+        public void CommandsActOnTheGivenStudentsOrOnTheTeachersSelection()
         {
             TeacherProgram.Connect();
             List<Student> students = TeacherProgram.Students();
@@ -166,7 +166,7 @@ namespace IxlaZa.Wms.Tests
         }
 
         [Fact]
-        public void T5_SelectionTasksSetTheTeachersSelection()
+        public void SelectionTasksSetTheTeachersSelection()
         {
             TeacherProgram.Connect();
             Assert.True(new SelectAllStudentsTask().CanExecute(null));
@@ -182,7 +182,7 @@ namespace IxlaZa.Wms.Tests
         }
 
         [Fact]
-        public void T6_WindowMessagesAndHandlesReachTheTeacherProgram()
+        public void WindowMessagesAndHandlesReachTheTeacherProgram()
         {
             TeacherProgram.Connect();
             new SetParentWindowTask().Execute(null);
@@ -198,7 +198,7 @@ namespace IxlaZa.Wms.Tests
         }
 
         [Fact]
-        public void T7_StudentsArriveChangeAndLeave()
+        public void StudentsArriveChangeAndLeave()
         {
             var changes = new List<StudentListChangedEventArgs>();
             StudentListChangedResponseEventHandler handler = (s, e) => { lock (changes) changes.Add(e); };
@@ -232,7 +232,7 @@ namespace IxlaZa.Wms.Tests
         }
 
         [Fact]
-        public void T8_MenuStatesFollowTheTeacherProgram()
+        public void MenuStatesFollowTheTeacherProgram()
         {
             TeacherProgram.Connect();
             TeacherProgram.Until(() => Console.Singleton.IsMenuItemEnabled(WmsApiCommand.IdmBlankScreen), "the menu states");
@@ -253,7 +253,7 @@ namespace IxlaZa.Wms.Tests
         }
 
         [Fact]
-        public void T9_ConsoleStatusFollowsTheTeacherProgram()
+        public void ConsoleStatusFollowsTheTeacherProgram()
         {
             var changed = new List<string>();
             System.ComponentModel.PropertyChangedEventHandler handler = (s, e) => { lock (changed) changed.Add(e.PropertyName); };
@@ -277,7 +277,7 @@ namespace IxlaZa.Wms.Tests
         }
 
         [Fact]
-        public void T10_StatusMessagesArrive()
+        public void StatusMessagesArrive()
         {
             TeacherProgram.Connect();
             ExpectMessage("Teacher program ready: 4 students in class");
@@ -286,7 +286,7 @@ namespace IxlaZa.Wms.Tests
         }
 
         [Fact]
-        public void T11_StringsComeFromTheTeacherProgramThenTheLocalTable()
+        public void StringsComeFromTheTeacherProgramThenTheLocalTable()
         {
             TeacherProgram.Connect();
             string tooltip = Console.Singleton.GetString(StringTableKey.ThumbTooltip1);
@@ -299,7 +299,7 @@ namespace IxlaZa.Wms.Tests
         }
 
         [Fact]
-        public void T15_RemoteAssistanceAndShowStudentRequestsAreAnswered()
+        public void RemoteAssistanceAndShowStudentRequestsAreAnswered()
         {
             TeacherProgram.Connect();
             new SelectStudentsTask().Execute(new List<Student> { TeacherProgram.Named("Cara Diaz") });

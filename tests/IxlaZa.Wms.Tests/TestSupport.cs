@@ -12,7 +12,7 @@ using Xunit;
 using Console = IxlaZa.Wms.Teacher.Console;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
-[assembly: TestCollectionOrderer("IxlaZa.Wms.Tests.ByName", "IxlaZa.Wms.Tests")]
+[assembly: TestCollectionOrderer("IxlaZa.Wms.Tests.InOrder", "IxlaZa.Wms.Tests")]
 
 namespace IxlaZa.Wms.Tests
 {

@@ -88,14 +88,15 @@ namespace IxlaZa.Wms.Tests
     }
 
     /// <summary>
-    /// Runs test classes in the order of their names and the tests of a class in the order of
-    /// theirs, since the classroom tab is one per process and its tests go through its life.
+    /// Runs test collections in the order of their names and the tests of a class in the order
+    /// they are written, since the classroom tab is one per process and its tests go through its
+    /// life.
     /// </summary>
-    public class ByName : ITestCaseOrderer, ITestCollectionOrderer
+    public class InOrder : ITestCaseOrderer, ITestCollectionOrderer
     {
         public IEnumerable<TTestCase> OrderTestCases<TTestCase>(IEnumerable<TTestCase> testCases) where TTestCase : ITestCase
         {
-            return testCases.OrderBy(t => t.TestMethod.Method.Name, StringComparer.Ordinal);
+            return testCases.OrderBy(t => ((IReflectionMethodInfo)t.TestMethod.Method).MethodInfo.MetadataToken);
         }
 
         public IEnumerable<ITestCollection> OrderTestCollections(IEnumerable<ITestCollection> testCollections)
