@@ -70,8 +70,14 @@ namespace IxlaZa.Wms.Tests
 
         public void Dispose()
         {
-            manager.Finalizer.Stop();
-            thread.Join();
+            // Every dispatch thread of the manager waits on the one stop event, and a stop can
+            // wake a thread left over from an earlier connection instead of this one: stop again
+            // until this one has ended.
+            do
+            {
+                manager.Finalizer.Stop();
+            }
+            while (!thread.Join(1000));
         }
     }
 
