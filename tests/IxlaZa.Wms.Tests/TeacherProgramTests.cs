@@ -211,6 +211,8 @@ namespace IxlaZa.Wms.Tests
                 Assert.Same(dev, Console.Singleton.FindStudentByAddressAndPort(dev.Address, dev.TcpPort, dev.MachineName));
                 Assert.Equal("127.0.1.14:5014", dev.Id);
                 Assert.Equal(2u, dev.Channel);
+                // The thumbnail comes in a frame of its own, after the student's.
+                TeacherProgram.Until(() => dev.Thumbnail != null, "Dev's thumbnail");
                 Assert.Equal(256, dev.Thumbnail.Width);
                 Assert.Equal(16, dev.StateIconImage.Width);
 
