@@ -38,19 +38,35 @@ namespace IxlaZa.Wms.Tests
                 return;
             }
             var ready = new ManualResetEventSlim();
+            Exception failure = null;
             var thread = new Thread(() =>
             {
-                window = new Dashboard.DashboardWindow();
-                studentList = new IxlaZa.Wms.Plugin.StudentListView.ListView { View = View.Details, Dock = DockStyle.Fill };
-                loop = new Form { ShowInTaskbar = false, Text = "test UI thread" };
-                loop.Controls.Add(studentList);
-                loop.Load += (s, e) => ready.Set();
-                Application.Run(loop);
+                try
+                {
+                    window = new Dashboard.DashboardWindow();
+                    studentList = new IxlaZa.Wms.Plugin.StudentListView.ListView { View = View.Details, Dock = DockStyle.Fill };
+                    loop = new Form { ShowInTaskbar = false, Text = "test UI thread" };
+                    loop.Controls.Add(studentList);
+                    loop.Load += (s, e) => ready.Set();
+                    Application.Run(loop);
+                }
+                catch (Exception e) when (!ready.IsSet)
+                {
+                    // The test host swallows an exception on this thread, so the waiting test
+                    // gets it (no display, for instance) instead of waiting for ever.
+                    loop = null;
+                    failure = e;
+                    ready.Set();
+                }
             });
             thread.IsBackground = true;
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
             ready.Wait();
+            if (failure != null)
+            {
+                throw new InvalidOperationException("the test UI thread did not start", failure);
+            }
         }
 
         public static void Do(Action action)
